@@ -1,0 +1,6 @@
+namespace OnBarcode.BarcodeReader.inner2.c
+{
+	internal class EmptyHolder
+	{
+	}
+}

@@ -1,0 +1,60 @@
+namespace OnBarcode.BarcodeReader.inner2
+{
+	internal class BarcodeResult
+	{
+		private int type;
+		private string value;
+		private int start_slbarIndex;
+		// The start slbar index in the total pixel
+		private int end_slbarIndex; // The end slbar index in the total pixel 
+
+
+		public BarcodeResult()
+		{
+			type = BarcodeReader.CODE128;
+			value = "";
+			start_slbarIndex = 0;
+			end_slbarIndex = 0;
+		}
+
+		internal int GetBarcodeType()
+		{
+			return type;
+		}
+
+		internal void SetBarcodeType(int type)
+		{
+			this.type = type;
+		}
+
+		internal string GetValue()
+		{
+			return value;
+		}
+
+		internal void SetValue(string value)
+		{
+			this.value = value;
+		}
+
+		internal int GetFlags()
+		{
+			return start_slbarIndex;
+		}
+
+		internal void SetFlags(int start_slbarIndex)
+		{
+			this.start_slbarIndex = start_slbarIndex;
+		}
+
+		internal int GetQuality()
+		{
+			return end_slbarIndex;
+		}
+
+		internal void SetQuality(int end_slbarIndex)
+		{
+			this.end_slbarIndex = end_slbarIndex;
+		}
+	}
+}

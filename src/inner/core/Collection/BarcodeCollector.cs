@@ -1,0 +1,417 @@
+using System.Collections;
+
+using OnBarcode.BarcodeReader.inner.Boundaries;
+using OnBarcode.BarcodeReader.inner.algo.b;
+using OnBarcode.BarcodeReader.inner.algo.c;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D;
+
+namespace OnBarcode.BarcodeReader.inner.core.Collection
+{
+    /// <summary>
+    /// Barcode Collector. 
+    /// 
+    /// Decodes the candidate barcode boundaries and collects the decoded barcodes.
+    /// A new barcode is only added when no collected barcode with a shared edge already contains it.
+    /// </summary>
+    internal class BarcodeCollector
+    {
+        private const int TYPE_PDF417 = 101;
+
+        private ArrayList barcodes;
+        private Binarizer imageManager;
+        private ScanParameters cycleConfig;
+
+        public BarcodeCollector()
+        {
+            barcodes = new ArrayList();
+            imageManager = null;
+            cycleConfig = null;
+        }
+
+        public BarcodeCollector(Binarizer imageManager, ScanParameters cycleConfig)
+        {
+            barcodes = new ArrayList();
+            this.imageManager = imageManager;
+            this.cycleConfig = cycleConfig;
+        }
+
+        /// <summary>
+        /// Process list of Barcode Boundaries
+        ///
+        /// process each candidate area of barcode boundaries
+        /// 
+        /// </summary>
+        /// <param name="boundarys">list of barcode boundaries</param>
+        public void process(ArrayList boundarys)
+        {
+            if (boundarys == null || boundarys.Count == 0)
+                return;
+
+            for (int i = 0; i < boundarys.Count; i++)
+            {
+                CandidateBoundary boundary = (CandidateBoundary)boundarys[i];
+
+                int category = cycleConfig.getBarcodeSpec().getCategory();
+                if (category == inner.spec.Galdezo.CATEGORY_1D)
+                {
+                    decode1D(boundary);
+                }
+                else if (category == inner.spec.Galdezo.CATEGORY_MULTITRACK)
+                {
+                    decodeMultiTrack(boundary);
+                }
+                else if (category == inner.spec.Galdezo.CATEGORY_2D)
+                {
+                    decode2D(boundary);
+                }
+            }
+        }
+
+        private void decode1D(CandidateBoundary boundary)
+        {
+            Barcode barcode = new Barcode(imageManager);
+            barcode.setBoundary(boundary);
+
+            inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+
+            MessageAccumulator consensusDecoder = new MessageAccumulator();
+
+            int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
+            ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
+            for (int i = 0; i < scanLines.Count; i++)
+            {
+                OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[i];
+                for (int j = 0; j < thresholds.Length; j++)
+                {
+                    int globalThreshold = thresholds[j];
+                    ScanLine scanLineWidth = readScanLine(cycleConfig.getDirection(), scanLine.getEndPoints()[0], scanLine
+             .getEndPoints()[1], globalThreshold);
+                    if (scanLineWidth != null)
+                    {
+                        ArrayList encodedMessage = spec.getEncodeMessageFromScanLine(scanLineWidth);
+                        if (encodedMessage != null && encodedMessage.Count > 0)
+                        {
+                            consensusDecoder.@add(encodedMessage);
+                        }
+                    }
+                }
+            }
+
+            consensusDecoder.process();
+            int[] msgs = consensusDecoder.getMsgs();
+
+            int[] decodedData = spec.parseEncodedMessage(msgs);
+            if (decodedData != null)
+            {
+                string decodedMsg = "";
+                for (int i = 0; i < decodedData.Length; i++)
+                {
+                    decodedMsg += (char)decodedData[i];
+                }
+                barcode.setEncodedMsg(decodedMsg);
+
+                barcode.setBarcodeSpec(cycleConfig.getBarcodeSpec());
+                barcode.setScanDirection(cycleConfig.getDirection());
+                barcode.setNoiseImage(imageManager.isFilterNoiseFlag());
+
+                bool added = true;
+                for (int i = 0; i < barcodes.Count; i++)
+                {
+                    Barcode parentBarcode = (Barcode)barcodes[i];
+                    if (parentBarcode.getBoundary().hasSameEdge(barcode.getBoundary())
+                        && parentBarcode.contains(barcode))
+                    {
+                        added = false;
+                    }
+                }
+                if (added)
+                    barcodes.Add(barcode);
+            }
+        }
+
+        private void decodeMultiTrack(CandidateBoundary boundary)
+        {
+        }
+
+        private void decode2D(CandidateBoundary boundary)
+        {
+            int type = this.cycleConfig.getBarcodeSpec().getType();
+            if (type == TYPE_PDF417)
+            {
+                decodePdf417(boundary);
+            }
+        }
+
+        private void decodePdf417(CandidateBoundary boundary)
+        {
+            Barcode barcode = new Barcode(imageManager);
+            barcode.setBoundary(boundary);
+
+            inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+
+            int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
+            ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
+
+            ClusterCounter nos = new ClusterCounter();
+            for (int i = 0; i < thresholds.Length; i++)
+            {
+                int clusterCount = 0;
+                int lastClusterScanLineIndex = 0;
+                int lastCluster = 0;
+                ArrayList VectsubClusterCount = new ArrayList();
+                int globalThreshold = thresholds[i];
+                for (int j = 0; j < scanLines.Count; j++)
+                {
+                    OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+                    ScanLine scanLineWidth = readScanLine(cycleConfig.getDirection(), scanLine.getEndPoints()[0], scanLine
+             .getEndPoints()[1], globalThreshold);
+                    if (scanLineWidth != null)
+                    {
+                        int[] clusters = spec.filterInvalidBars(scanLineWidth);
+                        if (clusters != null && clusters.Length > 0)
+                        {
+                            int cluster = ((inner.spec.SpecCategory2D.pdf417.Pdf417ScanLineDecoder)spec).getClusterNumber(clusters, lastCluster);
+                            if (cluster != -1)
+                            {
+                                if (lastCluster != cluster)
+                                {
+                                    VectsubClusterCount.Add(j - lastClusterScanLineIndex);
+                                    lastClusterScanLineIndex = j;
+                                    lastCluster = cluster;
+                                    clusterCount++;
+                                }
+                            }
+                        }
+                    }
+                }
+                //handle the last sub cluster count
+                VectsubClusterCount.Add(scanLines.Count - 1 - lastClusterScanLineIndex);
+                clusterCount++;
+
+                if (VectsubClusterCount.Count >= 3 && VectsubClusterCount.Count <= 90)
+                {//3*30 to 90*1 (row * col), average line count is 3
+                    bool find = false;
+                    double avg = scanLines.Count / ((double)VectsubClusterCount.Count);
+                    for (int ii = 0; ii < VectsubClusterCount.Count; ii++)
+                    {
+                        double vvv = (int)VectsubClusterCount[ii];
+                        if (vvv > avg * 2 || vvv < avg * 0.5)
+                        {
+                            find = true;
+                            break; //exception cluster count
+                        }
+                    }
+                    if (!find)
+                        nos.@add(VectsubClusterCount.Count);
+                }
+            }
+            int rowCount = (int)nos.getWinner();//row count
+            double linesPerRow = scanLines.Count / (double)rowCount;
+
+            int[][] theDecodedData = new int[rowCount][];
+            for (int i = 0; i < rowCount; i++)
+            {
+                MessageAccumulator consensusDecoder = new MessageAccumulator();
+                int src = (int)(linesPerRow * i);
+                int dest = (int)(linesPerRow * (i + 1));
+
+                int targetCluster = (i % 3) * 3;
+
+                for (int j = src; j < dest; j++)
+                {
+                    OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+
+                    for (int t = 0; t < thresholds.Length; t++)
+                    {
+                        int globalThreshold = thresholds[t];
+                        ScanLine scanLineWidth = readScanLine(cycleConfig.getDirection(), scanLine.getEndPoints()[0], scanLine
+                 .getEndPoints()[1], globalThreshold);
+                        if (scanLineWidth != null)
+                        {
+                            scanLineWidth.setCluster(targetCluster);
+                            ArrayList encodedMessage = spec.getEncodeMessageFromScanLine(scanLineWidth);
+                            if (encodedMessage != null && encodedMessage.Count > 0)
+                            {
+                                consensusDecoder.@add(encodedMessage);
+                            }
+                        }
+                    }
+                }
+
+                consensusDecoder.process();
+                int[] msgs = consensusDecoder.getMsgs();
+
+                theDecodedData[i] = msgs;
+            }
+
+            //loop row
+            int[] allEncodedMessages = new int[theDecodedData.Length * (theDecodedData[0].Length - 4)];
+            for (int i = 0; i < theDecodedData.Length; i++)
+            {
+                for (int j = 0; j < theDecodedData[0].Length - 4; j++)
+                {
+                    allEncodedMessages[i * (theDecodedData[0].Length - 4) + j] = theDecodedData[i][j + 2];
+                }
+            }
+            int[] decodedData = spec.parseEncodedMessage(allEncodedMessages);
+
+            if (decodedData != null)
+            {
+                string decodedMsg = "";
+                for (int i = 0; i < decodedData.Length; i++)
+                {
+                    decodedMsg += (char)decodedData[i];
+                }
+                barcode.setEncodedMsg(decodedMsg);
+
+                barcode.setBarcodeSpec(cycleConfig.getBarcodeSpec());
+                barcode.setScanDirection(cycleConfig.getDirection());
+                barcode.setNoiseImage(imageManager.isFilterNoiseFlag());
+
+                bool added = true;
+                for (int i = 0; i < barcodes.Count; i++)
+                {
+                    Barcode parentBarcode = (Barcode)barcodes[i];
+                    if (parentBarcode.getBoundary().hasSameEdge(barcode.getBoundary())
+                        && parentBarcode.contains(barcode))
+                    {
+                        added = false;
+                    }
+                }
+                if (added)
+                    barcodes.Add(barcode);
+            }
+        }
+
+        public void processSupplementary(Barcode primeBarcode)
+        {
+            ArrayList boundarys = getSupplementaryBoundaries(primeBarcode);
+            for (int i = 0; i < boundarys.Count; i++)
+            {
+                // adding the following message
+                MessageAccumulator consensusDecoder = new MessageAccumulator();
+                inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+
+                int[] thresholds = { 128 };
+                ArrayList scanLines = ((Quadrilateral)boundarys[i]).getScanLines(true);
+
+                // ( ScanLine count ) X ( Threshold count ) = ( Try Count )
+                long tryCount = 0; // total try count
+                long failCount = 0; // total fail count
+
+                for (int j = 0; j < scanLines.Count; j++)
+                {
+                    for (int t = 0; t < thresholds.Length; t++)
+                    {
+                        int globalThreshold = thresholds[t];
+                        OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+                        ScanLine scanLineWidth = readScanLine(primeBarcode.getScanDirection(), scanLine
+                 .getEndPoints()[0], scanLine.getEndPoints()[1], globalThreshold);
+
+                        if (scanLineWidth != null)
+                        {
+                            tryCount++;
+                            ArrayList encodedMessage = spec.getEncodeSupplementaryMessageFromScanLine(scanLineWidth);
+                            if (encodedMessage != null && encodedMessage.Count > 0)
+                            {
+                                consensusDecoder.@add(encodedMessage);
+                            }
+                            else
+                            {
+                                failCount++;
+                            }
+                        }
+                    }
+                }
+
+                consensusDecoder.process();
+                int[] msgs = consensusDecoder.getMsgs();
+                int[] decodedData = spec.parseAddOnEncodedMessage(msgs);
+                if (decodedData != null)
+                {
+                    string decodedMsg = "";
+                    for (int j = 0; j < decodedData.Length; j++)
+                    {
+                        decodedMsg += (char)decodedData[j];
+                    }
+                    System.Console.WriteLine("Message: " + decodedMsg);
+                    primeBarcode.setEncodedMsg(primeBarcode.getEncodedMsg() + decodedMsg);
+                }
+            }
+        }
+
+        private ArrayList getSupplementaryBoundaries(Barcode primeBarcode)
+        {
+
+            ArrayList boundarys = new ArrayList();
+
+            EdgePoint[] boundary = primeBarcode.getBoundary().getPolygon4().getEndPoints();
+            OnBarcode.BarcodeReader.inner.algo.c.LineSegment baseLine = new OnBarcode.BarcodeReader.inner.algo.c.LineSegment(
+              boundary[2], boundary[3]);
+
+            EdgePoint newRightStartPoint = OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.getProjectivePoint(new inner.algo.LineFitting.FittedLine(baseLine),
+              boundary[0]);
+            EdgePoint newRightStopPoint = OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.getProjectivePoint(new inner.algo.LineFitting.FittedLine(baseLine),
+              boundary[1]);
+
+            EdgePoint newLeftStartPoint = new EdgePoint(newRightStartPoint.x * 2 - boundary[0].x,
+              newRightStartPoint.y * 2 - boundary[0].y);
+            EdgePoint newLeftStopPoint = new EdgePoint(newRightStopPoint.x * 2 - boundary[1].x,
+              newRightStopPoint.y * 2 - boundary[1].y);
+
+            Quadrilateral polygon4 = new Quadrilateral(newRightStartPoint, newRightStopPoint, newLeftStartPoint, newLeftStopPoint);
+            boundarys.Add(polygon4);
+
+            return boundarys;
+        }
+
+        private ScanLine readScanLine(int direction, EdgePoint startPoint, EdgePoint stopPoint, int globalThreshold)
+        {
+            int[] colors = imageManager.getLineColorInBW(startPoint, stopPoint, globalThreshold);
+            if (colors == null || colors.Length == 0)
+            {
+                return null;
+            }
+
+            ScanLine sw = new ScanLine(direction, globalThreshold, -1);
+            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, 128));
+            sw.setBlackFirst(colors[0] < 128);
+
+            return sw;
+        }
+
+        public void AddCandidateBarcode(Barcode aBarcode)
+        {
+            Barcode newBarcode = aBarcode;
+            for (int i = 0; i < barcodes.Count; i++)
+            {
+                Barcode aCandidateBarcode = (Barcode)barcodes[i];
+
+                Barcode old = aCandidateBarcode;
+                Barcode n1 = newBarcode;
+                if (old
+                    .IsSameTo(n1))
+                {
+                    return;
+                }
+            }
+            // This is a new Barcode
+            barcodes.Add(aBarcode);
+        }
+
+        public bool hasBarcodes()
+        {
+            return (barcodes != null && barcodes.Count > 0);
+        }
+
+        public ArrayList getBarcodes()
+        {
+            return barcodes;
+        }
+
+        public void setBarcodes(ArrayList barcodes)
+        {
+            this.barcodes = barcodes;
+        }
+    }
+}

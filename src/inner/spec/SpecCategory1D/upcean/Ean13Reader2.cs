@@ -1,0 +1,205 @@
+namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
+{
+	using OnBarcode.BarcodeReader.inner.core;
+	using System.Collections;
+
+	internal class Ean13Reader2 : UpcEanSpec
+	{
+		private static int EDGE_START_PATTERN_BAR_NUM = 3;
+		private static int EDGE_STOP_PATTERN_BAR_NUM = 3;
+		private static int MIDDLE_PATTERN_BAR_NUM = 5;
+		private static int TOTAL_BAR_NUM = 59;
+		private static int TOTAL_MODULE_NUM = 95;
+		private static int[] FIRST_DIGIT_PARITY = new int[] {0, 11, 13, 14, 19, 25, 28, 21, 22, 26};
+
+		// To decode the content according to given scanlines
+		private double[][] leftCharPatterns;
+
+		private double[][] rightCharPatterns;
+
+		public Ean13Reader2()
+		{
+			type = 10;
+			edgeStartPatternBarNum = EDGE_START_PATTERN_BAR_NUM;
+			edgeStopPatternBarNum = EDGE_STOP_PATTERN_BAR_NUM;
+			totalBarNum = TOTAL_BAR_NUM;
+			totalModuleNum = TOTAL_MODULE_NUM;
+			leftCharPatterns = new double[ENCODE_CHAR_A.Length + ENCODE_CHAR_B.Length][];
+			for (int i = 0; i < ENCODE_CHAR_A.Length; i++)
+			{
+				leftCharPatterns[i] = new double[BAR_PER_CHAR];
+				for (int k = 0; k < BAR_PER_CHAR; k++)
+				{
+					leftCharPatterns[i][k] = (double) ENCODE_CHAR_A[i][k]/(double) MODULE_PER_CHAR;
+				}
+			}
+			for (int j = ENCODE_CHAR_B.Length; j < ENCODE_CHAR_A.Length + ENCODE_CHAR_B.Length; j++)
+			{
+				leftCharPatterns[j] = new double[BAR_PER_CHAR];
+				for (int k = 0; k < BAR_PER_CHAR; k++)
+				{
+					leftCharPatterns[j][k] = (double) ENCODE_CHAR_B[j - ENCODE_CHAR_B.Length][k]/(double) MODULE_PER_CHAR;
+				}
+			}
+			rightCharPatterns = new double[ENCODE_CHAR_C.Length][];
+			for (int j = 0; j < ENCODE_CHAR_C.Length; j++)
+			{
+				rightCharPatterns[j] = new double[BAR_PER_CHAR];
+				for (int k = 0; k < BAR_PER_CHAR; k++)
+				{
+					rightCharPatterns[j][k] = (double) ENCODE_CHAR_C[j][k]/(double) MODULE_PER_CHAR;
+				}
+			}
+		}
+
+		public override ArrayList getEncodeMessageFromScanLine(ScanLine currScanLine)
+		{
+			ArrayList buffer = new ArrayList();
+
+			int[] barWidthes = getBarWidthesFromScanLine(currScanLine);
+
+			while (true)
+			{
+				int[] cp = barWidthes;
+				if (cp != null && barWidthes.Length != 0)
+				{
+					break;
+				}
+				return null;
+			}
+
+			buffer.Add(ENCODE_START_STOP_ID);
+
+			for (int resultCount = 0; resultCount < 6; resultCount++)
+			{
+				int tmpResult = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + BAR_PER_CHAR*resultCount, true);
+				buffer.Add(tmpResult);
+			}
+
+			for (int resultCount = 0; resultCount < 6; resultCount++)
+			{
+				int tmpResult = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + MIDDLE_PATTERN_BAR_NUM + BAR_PER_CHAR*(resultCount + 6), false);
+				buffer.Add(tmpResult);
+			}
+
+			buffer.Add(ENCODE_START_STOP_ID);
+
+			return buffer;
+		}
+
+		private int decodeCharacter(int[] barWidthes, int startIndex, bool isLeftHalf)
+		{
+			int res = -1;
+			int sum = 0;
+
+			int j;
+
+			for (j = startIndex; j < startIndex + BAR_PER_CHAR; j++)
+			{
+				sum += barWidthes[j];
+			}
+
+			double[] r = new double[BAR_PER_CHAR];
+
+			double min = 10000;
+			double[][] tmpEncodeChar = isLeftHalf ? leftCharPatterns : rightCharPatterns;
+			for (int kk = 0; kk < tmpEncodeChar.Length; kk++)
+			{
+				double sqr = 0;
+				for (j = 0; j < BAR_PER_CHAR; j++)
+				{
+					r[j] = tmpEncodeChar[kk][j]*sum;
+					double rr = barWidthes[j + startIndex] - r[j];
+					sqr += rr*rr;
+				}
+
+				if (sqr < min)
+				{
+					min = sqr;
+					res = kk;
+				}
+			}
+
+			return res;
+		}
+
+		public override int[] parseEncodedMessage(int[] encodedMsgVals)
+		{
+			while (true)
+			{
+				int[] cp = encodedMsgVals;
+				if (cp != null && encodedMsgVals.Length != 0)
+				{
+					break;
+				}
+				return null;
+			}
+
+			int[] val = new int[13];
+			int val2 = 0;
+
+			int k;
+			for (k = 1; k < 13; k++)
+			{
+				val[k] = encodedMsgVals[k]%10;
+				if (k < 7)
+				{
+					val2 <<= 1;
+					val2 += encodedMsgVals[k]/10;
+				}
+			}
+
+			val[0] = this.getFirstDigit(val2);
+			if (val[0] == -1)
+			{
+				return null;
+			}
+
+			bool isUPCResult = this.verifyChecksum(val);
+			if (!isUPCResult)
+			{
+				return null;
+			}
+
+			int[] outVal = new int[13];
+
+			for (int t = 0; t < 13; t++)
+			{
+				outVal[t] = val[t] + 48;
+			}
+
+			return outVal;
+		}
+
+		private int getFirstDigit(int parity)
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				if (FIRST_DIGIT_PARITY[i] == parity)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		private bool verifyChecksum(int[] digits)
+		{
+			int sum = 0;
+
+			for (int i = 1; i < digits.Length; i++)
+			{
+				int x = digits[digits.Length - 1 - i];
+
+				int r = i%2 == 1 ? 3 : 1;
+
+				if (x >= 0 && x <= 9)
+				{
+					sum += x*r;
+				}
+			}
+
+			return (digits[digits.Length - 1] == (10 - sum%10)%10);
+		}
+	}
+}

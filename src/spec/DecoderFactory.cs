@@ -1,0 +1,72 @@
+using System.Collections;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code128.g;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code2of5;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code39.h;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417;
+
+namespace OnBarcode.BarcodeReader.inner.spec
+{
+    /// <summary>
+    /// Creates the barcode decoders by barcode type.
+    /// </summary>
+    internal class DecoderFactory
+    {
+        public static SpecBarcode GetBarcodeDecode(int type)
+        {
+            switch (type)
+            {
+                case 1:
+                    return new Code11Decoder();
+                case 3:
+                    return new Code39Reader();
+                case 7:
+                    return new UpcEanReader();
+                case 10:
+                    return new Ean13Reader2();
+                case 19:
+                    return new Code2of5Decoder();
+                case 22:
+                    return new Code128Decoder();
+                case 40:
+                    return new Ean13Reader();
+                case 43:
+                    return new UpcEReader();
+                case 101:
+                    return new Pdf417ScanLineDecoder();
+                default:
+                    return null;
+            }
+        }
+
+        public static ArrayList GetBarcodeDecodes(ArrayList types)
+        {
+            if (types == null || types.Count == 0)
+                return GetAllDecodes();
+
+            ArrayList decoders = new ArrayList();
+            for (int i = 0; i < types.Count; i++)
+            {
+                int type = (int)types[i];
+                decoders.Add(GetBarcodeDecode(type));
+            }
+            return decoders;
+        }
+
+        public static ArrayList GetAllDecodes()
+        {
+            ArrayList decoders = new ArrayList();
+            decoders.Add(new Code11Decoder());
+            decoders.Add(new UpcEanReader());
+            decoders.Add(new Ean13Reader2());
+            decoders.Add(new Code39Reader());
+            decoders.Add(new Code2of5Decoder());
+            decoders.Add(new Code128Decoder());
+            decoders.Add(new Ean13Reader());
+            decoders.Add(new UpcEReader());
+            decoders.Add(new Pdf417ScanLineDecoder());
+            return decoders;
+        }
+    }
+}
