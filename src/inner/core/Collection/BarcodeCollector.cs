@@ -4,6 +4,8 @@ using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.algo.b;
 using OnBarcode.BarcodeReader.inner.algo.c;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D;
+using Barcode = OnBarcode.BarcodeReader.inner.core.BarcodeResult;
+using MessageAccumulator = OnBarcode.BarcodeReader.inner.core.MessageVoter;
 
 namespace OnBarcode.BarcodeReader.inner.core.Collection
 {
@@ -152,7 +154,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
             ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
 
-            ClusterCounter nos = new ClusterCounter();
+            VoteCounter nos = new VoteCounter();
             for (int i = 0; i < thresholds.Length; i++)
             {
                 int clusterCount = 0;
