@@ -8,7 +8,7 @@ namespace OnBarcode.BarcodeReader.inner
 
 	internal class BarcodeTestRunner
 	{
-		private static void Run(string[] args)
+		private static void Main(string[] args)
 		{
 			Initialize();
 
@@ -57,7 +57,7 @@ namespace OnBarcode.BarcodeReader.inner
 				Console.WriteLine("");
 				Console.WriteLine("Start reading file: " + fileName);
 
-				String[] result = BarcodeReader.read(imageFolderPath + "\\" + fileName, GetBarcodeType(fileName));
+				String[] result = BarcodeReader.read(Path.Combine(imageFolderPath, fileName), GetBarcodeType(fileName));
 				if (result == null || result.Length == 0)
 				{
 					Console.WriteLine("Error! Cannot recognize the barcode.");
