@@ -50,11 +50,11 @@ namespace OnBarcode.BarcodeReader.inner.core {
                 x = lineIdx;
                 y = sectionStarts[sectIdx];
             } else if (scanDirection == ScanParameters.DIRECTION_RIGHT_TO_LEFT) {
-                x = totalWidth - sectionStarts[sectIdx];
+                x = totalWidth - 1 - sectionStarts[sectIdx];
                 y = lineIdx;
             } else if (scanDirection == ScanParameters.DIRECTION_BOTTOM_TO_TOP) {
                 x = lineIdx;
-                y = totalWidth - sectionStarts[sectIdx];
+                y = totalWidth - 1 - sectionStarts[sectIdx];
             }
             return new EdgePoint(x, y);
         }
@@ -69,11 +69,11 @@ namespace OnBarcode.BarcodeReader.inner.core {
                 x = lineIdx;
                 y = sectionStops[sectIdx];
             } else if (scanDirection == ScanParameters.DIRECTION_RIGHT_TO_LEFT) {
-                x = totalWidth - sectionStops[sectIdx];
+                x = totalWidth - 1 - sectionStops[sectIdx];
                 y = lineIdx;
             } else if (scanDirection == ScanParameters.DIRECTION_BOTTOM_TO_TOP) {
                 x = lineIdx;
-                y = totalWidth - sectionStops[sectIdx];
+                y = totalWidth - 1 - sectionStops[sectIdx];
             }
             return new EdgePoint(x, y);
         }
