@@ -354,7 +354,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
         {
             try
             {
-                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, imageWidth, imageHeight),
+                BitmapData bitmapData = image.LockBits(new Rectangle(targetArea.x, targetArea.y, imageWidth, imageHeight),
                     ImageLockMode.ReadWrite, image.PixelFormat);
                 IntPtr scan0 = bitmapData.Scan0;
                 int stride = bitmapData.Stride;
