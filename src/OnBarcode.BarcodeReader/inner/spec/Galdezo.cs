@@ -13,13 +13,13 @@ namespace OnBarcode.BarcodeReader.inner.spec {
 
         public abstract ArrayList getEncodeMessageFromScanLine(ScanLine currScanLine);
 
-        public ArrayList getEncodeSupplementaryMessageFromScanLine(ScanLine currScanLine) {
+        public virtual ArrayList getEncodeSupplementaryMessageFromScanLine(ScanLine currScanLine) {
             return null;
         }
 
         public abstract int[] parseEncodedMessage(int[] encodedMsgVals);
 
-        public int[] parseAddOnEncodedMessage(int[] encodedMsgVals) {
+        public virtual int[] parseAddOnEncodedMessage(int[] encodedMsgVals) {
             return null;
         }
 

@@ -397,7 +397,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             return bars;
         }
 
-        public ArrayList getEncodeSupplementaryMessageFromScanLine(ScanLine currScanLine) {
+        public override ArrayList getEncodeSupplementaryMessageFromScanLine(ScanLine currScanLine) {
             ArrayList digits = new ArrayList();
             int[] widths = getEncodeSupplementaryWidthesFromScanLine(currScanLine);
             if (widths == null || widths.Length == 0) {
@@ -535,7 +535,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             return bestIdx;
         }
 
-        public int[] parseAddOnEncodedMessage(int[] encodedMsgVals) {
+        public override int[] parseAddOnEncodedMessage(int[] encodedMsgVals) {
             if (encodedMsgVals == null || encodedMsgVals.Length == 0) {
                 return null;
             }
