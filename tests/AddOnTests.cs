@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Drawing;
-using System.Drawing.Imaging;
 using Xunit;
 using ZXing.OneD;
 using BarcodeReader = OnBarcode.BarcodeReader.BarcodeReader;
@@ -23,7 +22,7 @@ public class AddOnTests
         ArrayList modules = new ArrayList(main);
         for (int i = 0; i < 10; i++) modules.Add(false);
         foreach (char c in addOn) modules.Add(c == '1');
-        return ModuleImage.Draw(modules, 3, 120);
+        return ReaderTests.Draw(modules);
     }
 
     [Fact]
@@ -50,22 +49,5 @@ public class AddOnTests
         Bitmap image = Draw(new EAN13Writer().encode("5901234123457"), "52495", "GGLLL");
         string[] result = BarcodeReader.read(image, BarcodeReader.EAN13);
         Assert.Equal("901234123457", result[0].Substring(1));
-    }
-}
-
-/// <summary>Paints modules (true is a bar) on a white 24bpp bitmap with a quiet zone of 10 modules.</summary>
-public static class ModuleImage
-{
-    public static Bitmap Draw(IList modules, int moduleWidth, int height)
-    {
-        Bitmap image = new Bitmap((modules.Count + 20) * moduleWidth, height, PixelFormat.Format24bppRgb);
-        using (Graphics g = Graphics.FromImage(image))
-        {
-            g.Clear(Color.White);
-            for (int i = 0; i < modules.Count; i++)
-                if ((bool)modules[i])
-                    g.FillRectangle(Brushes.Black, (i + 10) * moduleWidth, 10, moduleWidth, height - 20);
-        }
-        return image;
     }
 }

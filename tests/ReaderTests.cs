@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Drawing.Imaging;
@@ -16,8 +17,22 @@ public class ReaderTests
     {
         BarcodeWriter writer = new BarcodeWriter();
         writer.Format = format;
-        writer.Options = new EncodingOptions { Width = 400, Height = 150, Margin = 20 };
+        writer.Options = new EncodingOptions { Width = 400, Height = 150, Margin = 20, PureBarcode = true };
         return writer.Write(text);
+    }
+
+    /// <summary>Paints modules (true is a bar), 3 pixels each, on a white 24bpp bitmap with a quiet zone of 10 modules.</summary>
+    public static Bitmap Draw(IList modules)
+    {
+        Bitmap image = new Bitmap((modules.Count + 20) * 3, 120, PixelFormat.Format24bppRgb);
+        using (Graphics g = Graphics.FromImage(image))
+        {
+            g.Clear(Color.White);
+            for (int i = 0; i < modules.Count; i++)
+                if ((bool)modules[i])
+                    g.FillRectangle(Brushes.Black, (i + 10) * 3, 10, 3, 100);
+        }
+        return image;
     }
 
     /// <summary>Places images side by side on a white 24bpp bitmap.</summary>
