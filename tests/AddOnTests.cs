@@ -10,7 +10,7 @@ public class AddOnTests
     static string[] GCodes = { "0100111", "0110011", "0011011", "0100001", "0011101", "0111001", "0000101", "0010001", "0001001", "0010111" };
 
     /// <summary>Draws a main symbol's modules, a gap of 10 modules and an add-on in the given parity ('L' or 'G' a digit).</summary>
-    public static Bitmap Draw(bool[] main, string digits, string parity)
+    static Bitmap Draw(bool[] main, string digits, string parity)
     {
         string addOn = "1011";
         for (int i = 0; i < digits.Length; i++)
