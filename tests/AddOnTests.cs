@@ -32,6 +32,9 @@ public class AddOnTests
         Bitmap image = Draw(new EAN13Writer().encode("5901234123457"), "52495", "GLGLL");
         string[] result = BarcodeReader.read(image, BarcodeReader.EAN13);
         Assert.Equal("90123412345752495", result[0].Substring(1));
+        // type 0 scans with every decoder: the add-on is still read with the EAN-13's own spec
+        result = BarcodeReader.read(image, 0);
+        Assert.Equal("90123412345752495", result[0].Substring(1));
     }
 
     [Fact]

@@ -292,7 +292,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             {
                 // adding the following message
                 MessageAccumulator consensusDecoder = new MessageAccumulator();
-                inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+                inner.spec.Galdezo spec = primeBarcode.getBarcodeSpec();
 
                 int[] thresholds = { 128 };
                 ArrayList scanLines = ((Quadrilateral)boundarys[i]).getScanLines(true);
