@@ -21,10 +21,10 @@ public class ReaderTests
         return writer.Write(text);
     }
 
-    /// <summary>Paints modules (true is a bar), 3 pixels each, on a white 24bpp bitmap with a quiet zone of 10 modules.</summary>
+    /// <summary>Paints modules (true is a bar), 3 pixels each, on a white bitmap of the default format with a quiet zone of 10 modules.</summary>
     public static Bitmap Draw(IList modules)
     {
-        Bitmap image = new Bitmap((modules.Count + 20) * 3, 120, PixelFormat.Format24bppRgb);
+        Bitmap image = new Bitmap((modules.Count + 20) * 3, 120);
         using (Graphics g = Graphics.FromImage(image))
         {
             g.Clear(Color.White);

@@ -44,7 +44,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             else
             {
                 Bitmap rgbImage = new Bitmap(srcImage.Width, srcImage.Height, PixelFormat.Format24bppRgb);
-                rgbImage.SetResolution(srcImage.HorizontalResolution, srcImage.VerticalResolution);
+                if (srcImage.HorizontalResolution > 0 && srcImage.VerticalResolution > 0) rgbImage.SetResolution(srcImage.HorizontalResolution, srcImage.VerticalResolution);
                 Graphics graphics = Graphics.FromImage(rgbImage);
                 graphics.DrawImage(srcImage, new Point(0, 0));
                 graphics.Dispose();
