@@ -35,6 +35,10 @@ public class AddOnTests
         // type 0 scans with every decoder: the add-on is still read with the EAN-13's own spec
         result = BarcodeReader.read(image, 0);
         Assert.Equal("90123412345752495", result[0].Substring(1));
+        // 53999: checksum (5+9+9)*3 + (3+9)*9 = 177, parity pattern of 7 is LGLGL
+        image = Draw(new EAN13Writer().encode("5901234123457"), "53999", "LGLGL");
+        result = BarcodeReader.read(image, BarcodeReader.EAN13);
+        Assert.Equal("90123412345753999", result[0].Substring(1));
     }
 
     [Fact]

@@ -26,7 +26,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
 
         private int getStopMarkStartPos(int[] candidateBarLengths, int pos)
         {
-            if (pos == 0 || pos == candidateBarLengths.Length - 1 - WIDE_BAR_NARROW_BAR_RATIO)
+            if (pos == 0 || pos + WIDE_BAR_NARROW_BAR_RATIO >= candidateBarLengths.Length)
                 return 0;
 
             int totalWidth = 0;
@@ -59,14 +59,14 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
             if (Math.Abs(gapsAndBars[0] - gapsAndBars[1]) > narrowBar)
                 return 0;
 
-            if (Math.Abs(gapsAndBars[0] - gapsAndBars[2]) > narrowBar)
+            if (Math.Abs(gapsAndBars[0] - gapsAndBars[4]) > narrowBar)
                 return 0;
 
-            if (Math.Abs(gapsAndBars[1] - gapsAndBars[2]) > narrowBar)
+            if (Math.Abs(gapsAndBars[1] - gapsAndBars[4]) > narrowBar)
                 return 0;
 
             if (candidateBarLengths[pos - 1] < (int)wideGap * 2
-                && candidateBarLengths[pos + WIDE_BAR_NARROW_BAR_RATIO + 1] <
+                && candidateBarLengths[pos + WIDE_BAR_NARROW_BAR_RATIO] <
                         (int)wideGap * 2)
                 return 0;
 

@@ -252,14 +252,14 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code39.h
 			int patternWidth = 0;
 			for (int i = 0; i < CharBarNum; i++)
 			{
-				patternWidth += scanLine.getWidths()[i];
+				patternWidth += codeWidths[i];
 			}
 			int outsideWidth = 0;
 			for (int i = 0; i < start; i++)
 			{
 				outsideWidth += scanLine.getWidths()[i];
 			}
-			for (int i = stop; i < scanLine.getWidths().Length; i++)
+			for (int i = stop + 1; i < scanLine.getWidths().Length; i++)
 			{
 				outsideWidth += scanLine.getWidths()[i];
 			}

@@ -193,10 +193,11 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 				int r = i%2 == 1 ? 3 : 1;
 
-				if (x >= 0 && x <= 9)
+				if (x < 0 || x > 9)
 				{
-					sum += x*r;
+					return false;
 				}
+				sum += x*r;
 			}
 
 			return (digits[digits.Length - 1] == (10 - sum%10)%10);

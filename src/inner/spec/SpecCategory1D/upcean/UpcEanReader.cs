@@ -125,10 +125,11 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 			{
 				int digit = values[values.Length - 2 - i];
 				int weight = i % 2 == 1 ? 3 : 1;
-				if (digit >= 0 && digit <= 9)
+				if (digit < 0 || digit > 9)
 				{
-					sum += digit * weight;
+					return false;
 				}
+				sum += digit * weight;
 			}
 			return values[values.Length - 2] == (10 - sum % 10) % 10;
 		}

@@ -224,7 +224,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             12,
             6,
             3,
-            11,
+            10,
             9,
             5
         };
@@ -389,7 +389,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             int outsideWidth = 0;
             for (int i = 0; i < startIdx; i++)
                 outsideWidth += currScanLine.getWidths()[i];
-            for (int i = stopIdx; i < currScanLine.getWidths().Length; i++)
+            for (int i = stopIdx + 1; i < currScanLine.getWidths().Length; i++)
                 outsideWidth += currScanLine.getWidths()[i];
             if ((double)outsideWidth > unitWidth * 5.0) {
                 return null;

@@ -129,10 +129,11 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 			{
 				int num2 = values[values.Length - 2 - i];
 				int num3 = i % 2 == 1 ? 3 : 1;
-				if (num2 >= 0 && num2 <= 9)
+				if (num2 < 0 || num2 > 9)
 				{
-					num += num2 * num3;
+					return false;
 				}
+				num += num2 * num3;
 			}
 			return values[values.Length - 2] == (10 - num % 10) % 10;
 		}

@@ -167,13 +167,13 @@ internal class Code2of5Decoder : OneDimensionalSpec {
 		}
 		num3 = 0;
 		for(int k = 0; k < digitLength; k++) {
-			num3 += A_0.getWidths()[k];
+			num3 += array[k];
 		}
 		int num6 = 0;
 		for(int l = 0; l < num; l++) {
 			num6 += A_0.getWidths()[l];
 		}
-		for(int m = num2; m < A_0.getWidths().Length; m++) {
+		for(int m = num2 + 1; m < A_0.getWidths().Length; m++) {
 			num6 += A_0.getWidths()[m];
 		}
 		if(num6 > num3 * 2) {
