@@ -78,6 +78,10 @@ namespace OnBarcode.BarcodeReader
             ScanConfig config = new ScanConfig();
 
             config.setTargetSpecs(barcodeType);
+            if (option == null)
+            {
+                option = new ScanOption();
+            }
             if (option.isValidScanDirection())
             {
                 config.setTargetScanDirections(option.getScanDirection());
@@ -153,7 +157,7 @@ namespace OnBarcode.BarcodeReader
         /// </returns>
         public static string[] read(string fileName, int barcodeType, ScanOption option)
         {
-            Bitmap imageObject;
+            Bitmap imageObject = null;
 
             string[] messages = new string[0];
             bool isTiff = false;
@@ -174,7 +178,7 @@ namespace OnBarcode.BarcodeReader
                         messages2 = read(imageObject, barcodeType, option);
                     }
                     catch (OutOfMemoryException) { }
-                    catch (Exception) { }
+                    catch (Exception) { messages = null; }
                     if (messages2 != null && messages2.Length > 0)
                     {
                         string[] messagesNew = new string[messages.Length + messages2.Length];
@@ -223,6 +227,10 @@ namespace OnBarcode.BarcodeReader
             }
             catch (Exception)
             {
+                if (imageObject != null)
+                {
+                    imageObject.Dispose();
+                }
                 return null;
             }
 

@@ -92,7 +92,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.b
             {
                 for (int y = fromStart.y; y >= fromStop.y; y--)
                 {
-                    int x = (y - fromStart.y) * dx / dy + fromStart.x;
+                    int x = dy == 0 ? fromStart.x : (y - fromStart.y) * dx / dy + fromStart.x;
                     EdgePoint point = new EdgePoint(x, y);
                     FittedLine targetLine = new FittedLine(new LineSegment(toStart, toStop));
                     EdgePoint projected = LineGeometry.getProjectivePoint(targetLine, point);

@@ -49,6 +49,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                 graphics.DrawImage(srcImage, new Point(0, 0));
                 graphics.Dispose();
                 loadGrayValues(rgbImage);
+                rgbImage.Dispose();
             }
             initThresholdEstimator();
         }

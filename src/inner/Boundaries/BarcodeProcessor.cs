@@ -135,7 +135,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
         public void process()
         {
             ScanRect area;
-            if (config.getTargetScanArea() != null)
+            if (config.getTargetScanArea() != null || sourceImage == null)
             {
                 area = config.getTargetScanArea();
             }

@@ -197,7 +197,7 @@ namespace OnBarcode.BarcodeReader.inner.core
                 ScanEdge curre_edge = (ScanEdge)edges[i];
                 if (curre_edge.isValid())
                 {
-                    for (int j = i + 1; j < edges.Count; j++)
+                    for (int j = i + 1; j < edges.Count && curre_edge.isValid(); j++)
                     {
                         ScanEdge other_edge = (ScanEdge)edges[j];
                         if (other_edge.isValid())

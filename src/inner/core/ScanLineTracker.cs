@@ -69,6 +69,7 @@ namespace OnBarcode.BarcodeReader.inner.core
 						state = STATE_NORMAL;
 						candidateEdgeBuf = null;
 						specialStartLine = -1;
+						inactiveCount = 0;
 						currentLine += NORMAL_STEP - SPECIAL_STEP;
 					}
 				}
