@@ -207,6 +207,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 					if (current == 29)
 					{ //Return to Alpha Code 
 						index = ModeAlpha;
+						shift = false;
 					}
 					else
 					{

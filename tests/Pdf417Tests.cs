@@ -52,6 +52,20 @@ public class Pdf417Tests
     }
 
     [Fact]
+    public void DamagedRowsGiveNull()
+    {
+        // white marks over the first rows, over a later row, and over the left ends of the rows
+        int[][] marks = { new int[] { 150, 0, 10, 40 }, new int[] { 150, 100, 10, 15 }, new int[] { 0, 100, 80, 15 } };
+        foreach (int[] mark in marks)
+        {
+            Bitmap image = Render(Text, Compaction.AUTO);
+            using (Graphics g = Graphics.FromImage(image))
+                g.FillRectangle(Brushes.White, mark[0], mark[1], mark[2], mark[3]);
+            Assert.Null(BarcodeReader.read(image, BarcodeReader.PDF417));
+        }
+    }
+
+    [Fact]
     public void ReadsTurnedBy90Degrees()
     {
         ReaderTests.AssertRead(Digits, BarcodeReader.read(ReaderTests.Turn(Render(Digits, Compaction.AUTO), 1), BarcodeReader.PDF417));

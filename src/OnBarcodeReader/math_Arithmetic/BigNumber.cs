@@ -107,7 +107,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 				for (int i = 0; i < A_0.Length; i++)
 				{
 					tempBN = mul(tempBN, t10);
-					tempBN.num[marr_size - 1] += (int)A_0[i] - (int)'0';
+					tempBN = add(tempBN, new BigNumber(A_0[i] - '0'));
 				}
 
 				for (int i = 0; i < marr_size; i++)
@@ -240,7 +240,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 				result.num[i] = dSum >= 0?dSum:dSum + 65536;
 				jw = dSum >= 0?0:1;
 			}
-			long dTopSum = num1.num[0] + num2.num[0] - jw;
+			long dTopSum = num1.num[0] - num2.num[0] - jw;
 			result.num[0] = dTopSum >= 0?dTopSum:dTopSum + 65536;
 			return result;
 		}
@@ -287,7 +287,8 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 						System.Console.Error.WriteLine("ERROR: number out of range! - " + i + ", " + j);
 						return new BigNumber();
 					}
-					part.num[i + j - marr_size] = ((dSum >> 16) & 0xffff);
+					if (i + j >= marr_size)
+						part.num[i + j - marr_size] = ((dSum >> 16) & 0xffff);
 					result = add(result, part);
 				}
 			}

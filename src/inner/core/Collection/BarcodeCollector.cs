@@ -187,7 +187,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                     }
                 }
                 //handle the last sub cluster count
-                VectsubClusterCount.Add(scanLines.Count - 1 - lastClusterScanLineIndex);
+                VectsubClusterCount.Add(scanLines.Count - lastClusterScanLineIndex);
                 clusterCount++;
 
                 if (VectsubClusterCount.Count >= 3 && VectsubClusterCount.Count <= 90)
@@ -206,6 +206,10 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                     if (!find)
                         nos.@add(VectsubClusterCount.Count);
                 }
+            }
+            if (nos.getWinner() == null)
+            {
+                return;
             }
             int rowCount = (int)nos.getWinner();//row count
             double linesPerRow = scanLines.Count / (double)rowCount;
@@ -247,9 +251,17 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             }
 
             //loop row
+            if (theDecodedData[0] == null || theDecodedData[0].Length < 4)
+            {
+                return;
+            }
             int[] allEncodedMessages = new int[theDecodedData.Length * (theDecodedData[0].Length - 4)];
             for (int i = 0; i < theDecodedData.Length; i++)
             {
+                if (theDecodedData[i] == null || theDecodedData[i].Length != theDecodedData[0].Length)
+                {
+                    return;
+                }
                 for (int j = 0; j < theDecodedData[0].Length - 4; j++)
                 {
                     allEncodedMessages[i * (theDecodedData[0].Length - 4) + j] = theDecodedData[i][j + 2];

@@ -124,7 +124,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 				for (int i = 0; i < text.Length; i++)
 				{
 					num1 = mul(num1, num2);
-					num1.words[WORD_COUNT - 1] += text[i] - '0';
+					num1 = @add(num1, new FixedWordNumber(text[i] - '0'));
 				}
 
 				for (int j = 0; j < WORD_COUNT; j++)
@@ -256,7 +256,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 				borrow = (result >= 0L) ? 0 : 1;
 			}
 
-			long result1 = num1.words[0] + num2.words[0] - borrow;
+			long result1 = num1.words[0] - num2.words[0] - borrow;
 			ret.words[0] = (result1 >= 0L) ? result1 : result1 + 65536L;
 
 			return ret;
@@ -317,7 +317,10 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 								}
 							}
 
-							temRet.words[i + j - WORD_COUNT] = cc >> 16 & 0xFFFFL;
+							if (i + j >= WORD_COUNT)
+							{
+								temRet.words[i + j - WORD_COUNT] = cc >> 16 & 0xFFFFL;
+							}
 							retVal = @add(retVal, temRet);
 						}
 					}
