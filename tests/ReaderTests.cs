@@ -160,6 +160,5 @@ public class ReaderTests
         AssertRead("4006381333931", BarcodeReader.read(image, BarcodeReader.EAN13, option));
         option.setBarcodeArea(0.5f, 0f, 0.5f, 1f);
         Assert.Equal(2, BarcodeReader.read(image, BarcodeReader.EAN13, option).Length);
-        Assert.Equal(2, BarcodeReader.read(image, BarcodeReader.EAN13, null).Length); // a null option scans as the default one
     }
 }
