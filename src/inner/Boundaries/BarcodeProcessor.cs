@@ -232,7 +232,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
             ArrayList specs = DecoderFactory.GetBarcodeDecodes(specTypes);
             for (int i = 0; i < specs.Count; i++)
             {
-                Galdezo aBarcodeSpec = (Galdezo)specs[i];
+                BarcodeSpec aBarcodeSpec = (BarcodeSpec)specs[i];
                 if ((config.getTargetScanDirections() & ScanOption.SCAN_FROM_LEFT_TO_RIGHT) > 0)
                 {
                     scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_LEFT_TO_RIGHT, region, includeStacked);

@@ -5,7 +5,6 @@ using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.algo.b;
 using OnBarcode.BarcodeReader.inner.algo.ScanAnalysis;
 using OnBarcode.BarcodeReader.inner.core.Collection;
-using BarcodeSpec = OnBarcode.BarcodeReader.inner.spec.Galdezo;
 
 namespace OnBarcode.BarcodeReader.inner.core
 {

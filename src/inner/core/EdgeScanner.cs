@@ -2,6 +2,7 @@ using System.Collections;
 
 using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core.Collection;
+using OnBarcode.BarcodeReader.inner.spec;
 
 namespace OnBarcode.BarcodeReader.inner.core
 {
@@ -38,7 +39,7 @@ namespace OnBarcode.BarcodeReader.inner.core
         /// </summary>
         public void process()
         {
-            inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+            BarcodeSpec spec = cycleConfig.getBarcodeSpec();
 
             // 1) Loop on each Scan Direction Line. All Scan Lines should be orthogonal to Scan Direction
             // 2) If a Scan Result is not null, extract the Edges from the Scan Line, add them to List

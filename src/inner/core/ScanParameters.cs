@@ -1,8 +1,10 @@
+using OnBarcode.BarcodeReader.inner.spec;
+
 namespace OnBarcode.BarcodeReader.inner.core
 {
     class ScanParameters
     {
-        private OnBarcode.BarcodeReader.inner.spec.Galdezo barcodeSpec;
+        private BarcodeSpec barcodeSpec;
         private int direction;
         private ScanRect scanArea;
         private bool isPureBWImage;
@@ -12,7 +14,7 @@ namespace OnBarcode.BarcodeReader.inner.core
         public static int DIRECTION_RIGHT_TO_LEFT = 2;
         public static int DIRECTION_BOTTOM_TO_TOP = 3;
 
-        public ScanParameters(OnBarcode.BarcodeReader.inner.spec.Galdezo barcodeSpec, int direction, ScanRect scanArea, bool isPureBWImage)
+        public ScanParameters(BarcodeSpec barcodeSpec, int direction, ScanRect scanArea, bool isPureBWImage)
         {
             this.barcodeSpec = barcodeSpec;
             if (isValidDirection(direction))
@@ -27,12 +29,12 @@ namespace OnBarcode.BarcodeReader.inner.core
             this.isPureBWImage = isPureBWImage;
         }
 
-        public OnBarcode.BarcodeReader.inner.spec.Galdezo getBarcodeSpec()
+        public BarcodeSpec getBarcodeSpec()
         {
             return barcodeSpec;
         }
 
-        public void setBarcodeSpec(OnBarcode.BarcodeReader.inner.spec.Galdezo barcodeSpec)
+        public void setBarcodeSpec(BarcodeSpec barcodeSpec)
         {
             this.barcodeSpec = barcodeSpec;
         }

@@ -13,7 +13,7 @@ namespace OnBarcode.BarcodeReader.inner.spec
     /// </summary>
     internal class DecoderFactory
     {
-        public static Galdezo GetBarcodeDecode(int type)
+        public static BarcodeSpec GetBarcodeDecode(int type)
         {
             switch (type)
             {

@@ -3,9 +3,8 @@ using System.Collections;
 using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.algo.b;
 using OnBarcode.BarcodeReader.inner.algo.c;
+using OnBarcode.BarcodeReader.inner.spec;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D;
-using Barcode = OnBarcode.BarcodeReader.inner.core.BarcodeResult;
-using MessageAccumulator = OnBarcode.BarcodeReader.inner.core.MessageVoter;
 
 namespace OnBarcode.BarcodeReader.inner.core.Collection
 {
@@ -54,15 +53,15 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                 CandidateBoundary boundary = (CandidateBoundary)boundarys[i];
 
                 int category = cycleConfig.getBarcodeSpec().getCategory();
-                if (category == inner.spec.Galdezo.CATEGORY_1D)
+                if (category == BarcodeSpec.CATEGORY_1D)
                 {
                     decode1D(boundary);
                 }
-                else if (category == inner.spec.Galdezo.CATEGORY_MULTITRACK)
+                else if (category == BarcodeSpec.CATEGORY_MULTITRACK)
                 {
                     decodeMultiTrack(boundary);
                 }
-                else if (category == inner.spec.Galdezo.CATEGORY_2D)
+                else if (category == BarcodeSpec.CATEGORY_2D)
                 {
                     decode2D(boundary);
                 }
@@ -71,12 +70,12 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
 
         private void decode1D(CandidateBoundary boundary)
         {
-            Barcode barcode = new Barcode(imageManager);
+            BarcodeResult barcode = new BarcodeResult(imageManager);
             barcode.setBoundary(boundary);
 
-            inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+            BarcodeSpec spec = cycleConfig.getBarcodeSpec();
 
-            MessageAccumulator consensusDecoder = new MessageAccumulator();
+            MessageVoter consensusDecoder = new MessageVoter();
 
             int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
             ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
@@ -119,7 +118,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                 bool added = true;
                 for (int i = 0; i < barcodes.Count; i++)
                 {
-                    Barcode parentBarcode = (Barcode)barcodes[i];
+                    BarcodeResult parentBarcode = (BarcodeResult)barcodes[i];
                     if (parentBarcode.getBoundary().hasSameEdge(barcode.getBoundary())
                         && parentBarcode.contains(barcode))
                     {
@@ -146,10 +145,10 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
 
         private void decodePdf417(CandidateBoundary boundary)
         {
-            Barcode barcode = new Barcode(imageManager);
+            BarcodeResult barcode = new BarcodeResult(imageManager);
             barcode.setBoundary(boundary);
 
-            inner.spec.Galdezo spec = cycleConfig.getBarcodeSpec();
+            BarcodeSpec spec = cycleConfig.getBarcodeSpec();
 
             int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
             ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
@@ -217,7 +216,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             int[][] theDecodedData = new int[rowCount][];
             for (int i = 0; i < rowCount; i++)
             {
-                MessageAccumulator consensusDecoder = new MessageAccumulator();
+                MessageVoter consensusDecoder = new MessageVoter();
                 int src = (int)(linesPerRow * i);
                 int dest = (int)(linesPerRow * (i + 1));
 
@@ -285,7 +284,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                 bool added = true;
                 for (int i = 0; i < barcodes.Count; i++)
                 {
-                    Barcode parentBarcode = (Barcode)barcodes[i];
+                    BarcodeResult parentBarcode = (BarcodeResult)barcodes[i];
                     if (parentBarcode.getBoundary().hasSameEdge(barcode.getBoundary())
                         && parentBarcode.contains(barcode))
                     {
@@ -297,14 +296,14 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             }
         }
 
-        public void processSupplementary(Barcode primeBarcode)
+        public void processSupplementary(BarcodeResult primeBarcode)
         {
             ArrayList boundarys = getSupplementaryBoundaries(primeBarcode);
             for (int i = 0; i < boundarys.Count; i++)
             {
                 // adding the following message
-                MessageAccumulator consensusDecoder = new MessageAccumulator();
-                inner.spec.Galdezo spec = primeBarcode.getBarcodeSpec();
+                MessageVoter consensusDecoder = new MessageVoter();
+                BarcodeSpec spec = primeBarcode.getBarcodeSpec();
 
                 int[] thresholds = { 128 };
                 ArrayList scanLines = ((Quadrilateral)boundarys[i]).getScanLines(true);
@@ -354,7 +353,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             }
         }
 
-        private ArrayList getSupplementaryBoundaries(Barcode primeBarcode)
+        private ArrayList getSupplementaryBoundaries(BarcodeResult primeBarcode)
         {
 
             ArrayList boundarys = new ArrayList();
@@ -394,15 +393,15 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             return sw;
         }
 
-        public void AddCandidateBarcode(Barcode aBarcode)
+        public void AddCandidateBarcode(BarcodeResult aBarcode)
         {
-            Barcode newBarcode = aBarcode;
+            BarcodeResult newBarcode = aBarcode;
             for (int i = 0; i < barcodes.Count; i++)
             {
-                Barcode aCandidateBarcode = (Barcode)barcodes[i];
+                BarcodeResult aCandidateBarcode = (BarcodeResult)barcodes[i];
 
-                Barcode old = aCandidateBarcode;
-                Barcode n1 = newBarcode;
+                BarcodeResult old = aCandidateBarcode;
+                BarcodeResult n1 = newBarcode;
                 if (old
                     .IsSameTo(n1))
                 {

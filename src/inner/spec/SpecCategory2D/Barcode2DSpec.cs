@@ -2,7 +2,7 @@ using OnBarcode.BarcodeReader.inner.spec;
 
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D
 {
-    internal abstract class Barcode2DSpec : Galdezo
+    internal abstract class Barcode2DSpec : BarcodeSpec
     {
         /// <summary>
         /// Constructor for no parameter.

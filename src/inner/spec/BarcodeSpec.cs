@@ -2,7 +2,7 @@ using System.Collections;
 using OnBarcode.BarcodeReader.inner.core;
 
 namespace OnBarcode.BarcodeReader.inner.spec {
-    internal abstract class Galdezo {
+    internal abstract class BarcodeSpec {
         protected int type;
         protected int category;
         protected int moduleWidth;
@@ -23,7 +23,7 @@ namespace OnBarcode.BarcodeReader.inner.spec {
             return null;
         }
 
-        public Galdezo() {
+        public BarcodeSpec() {
             type = -1;
             category = -1;
             moduleWidth = 0;
