@@ -1,4 +1,5 @@
 using System.Collections;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core;
 
 namespace OnBarcode.BarcodeReader.inner.Scanning
@@ -35,49 +36,49 @@ namespace OnBarcode.BarcodeReader.inner.Scanning
             targetSpecs = new ArrayList();
             if ((encodeSpecs & BarcodeReader.CODE128) > 0)
             {
-                targetSpecs.Add(22);
+                targetSpecs.Add(BarcodeProcessor.CODE128);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.CODE39) > 0)
             {
-                targetSpecs.Add(3);
+                targetSpecs.Add(BarcodeProcessor.CODE39);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.INTERLEAVED25) > 0)
             {
-                targetSpecs.Add(19);
+                targetSpecs.Add(BarcodeProcessor.INTERLEAVED25);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.EAN13) > 0)
             {
-                targetSpecs.Add(10);
+                targetSpecs.Add(BarcodeProcessor.EAN13);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.EAN8) > 0)
             {
-                targetSpecs.Add(7);
+                targetSpecs.Add(BarcodeProcessor.EAN8);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.UPCA) > 0)
             {
-                targetSpecs.Add(40);
+                targetSpecs.Add(BarcodeProcessor.UPCA);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.UPCE) > 0)
             {
-                targetSpecs.Add(43);
+                targetSpecs.Add(BarcodeProcessor.UPCE);
                 return;
             }
 
             if ((encodeSpecs & BarcodeReader.PDF417) > 0)
             {
-                targetSpecs.Add(101);
+                targetSpecs.Add(BarcodeProcessor.PDF417);
             }
         }
 

@@ -133,8 +133,8 @@ namespace OnBarcode.BarcodeReader.inner.core
             int[] colors = imageManager.getLineColorInBW(direction, vLine, globalThreshold, imageCropPreference);
 
             ScanLine sw = new ScanLine(direction, globalThreshold, vLine);
-            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, 128));
-            sw.setBlackFirst(colors[0] < 128);
+            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
+            sw.setBlackFirst(colors[0] < Binarizer.STANDARD_COLOR_THRD);
 
             return sw;
         }

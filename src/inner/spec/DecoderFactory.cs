@@ -1,4 +1,5 @@
 using System.Collections;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code128.g;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code2of5;
@@ -17,23 +18,23 @@ namespace OnBarcode.BarcodeReader.inner.spec
         {
             switch (type)
             {
-                case 1:
+                case BarcodeProcessor.CODE11:
                     return new Code11Decoder();
-                case 3:
+                case BarcodeProcessor.CODE39:
                     return new Code39Reader();
-                case 7:
+                case BarcodeProcessor.EAN8:
                     return new UpcEanReader();
-                case 10:
+                case BarcodeProcessor.EAN13:
                     return new Ean13Reader2();
-                case 19:
+                case BarcodeProcessor.INTERLEAVED25:
                     return new Code2of5Decoder();
-                case 22:
+                case BarcodeProcessor.CODE128:
                     return new Code128Decoder();
-                case 40:
+                case BarcodeProcessor.UPCA:
                     return new Ean13Reader();
-                case 43:
+                case BarcodeProcessor.UPCE:
                     return new UpcEReader();
-                case 101:
+                case BarcodeProcessor.PDF417:
                     return new Pdf417ScanLineDecoder();
                 default:
                     return null;

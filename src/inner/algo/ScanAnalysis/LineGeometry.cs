@@ -111,7 +111,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.ScanAnalysis
 			{
 				return new EdgePoint(pt.x, (int) (b + 0.5));
 			}
-			else if (k == 10000)
+			else if (k == FittedLine.SLOPE_INFINITE)
 			{
 				return new EdgePoint(line.getStartPoint().x, pt.y);
 			}

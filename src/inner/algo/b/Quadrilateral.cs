@@ -27,7 +27,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.b
             points[0] = pt1;
             points[1] = pt2;
             if (pt1.x == pt2.x)
-                startSlope = 10000.0;
+                startSlope = FittedLine.SLOPE_INFINITE;
             else
                 startSlope = (double)(pt1.y - pt2.y) / (pt1.x - pt2.x);
 
@@ -35,7 +35,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.b
             points[3] = pt4;
             if (pt3.x == pt4.x)
             {
-                stopSlope = 10000.0;
+                stopSlope = FittedLine.SLOPE_INFINITE;
                 return;
             }
             stopSlope = (double)(pt3.y - pt4.y) / (pt3.x - pt4.x);

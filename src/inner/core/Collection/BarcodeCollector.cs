@@ -305,7 +305,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                 MessageVoter consensusDecoder = new MessageVoter();
                 BarcodeSpec spec = primeBarcode.getBarcodeSpec();
 
-                int[] thresholds = { 128 };
+                int[] thresholds = { Binarizer.STANDARD_COLOR_THRD };
                 ArrayList scanLines = ((Quadrilateral)boundarys[i]).getScanLines(true);
 
                 // ( ScanLine count ) X ( Threshold count ) = ( Try Count )
@@ -387,8 +387,8 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             }
 
             ScanLine sw = new ScanLine(direction, globalThreshold, -1);
-            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, 128));
-            sw.setBlackFirst(colors[0] < 128);
+            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
+            sw.setBlackFirst(colors[0] < Binarizer.STANDARD_COLOR_THRD);
 
             return sw;
         }

@@ -1,5 +1,6 @@
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 {
+	using OnBarcode.BarcodeReader.inner.Boundaries;
 	using OnBarcode.BarcodeReader.inner.core;
 	using System.Collections;
 
@@ -15,7 +16,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		public UpcEReader()
 		{
-			type = 43;
+			type = BarcodeProcessor.UPCE;
 			edgeStartPatternBarNum = EDGE_START_PATTERN_BAR_NUM;
 			edgeStopPatternBarNum = EDGE_STOP_PATTERN_BAR_NUM;
 			totalBarNum = TOTAL_BAR_NUM;

@@ -1,5 +1,6 @@
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 {
+	using OnBarcode.BarcodeReader.inner.Boundaries;
 	using OnBarcode.BarcodeReader.inner.core;
 
 	internal class UpcEanReader : UpcEanSpec
@@ -14,7 +15,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		public UpcEanReader()
 		{
-			type = 7;
+			type = BarcodeProcessor.EAN8;
 			edgeStartPatternBarNum = StartGuardBarNum;
 			edgeStopPatternBarNum = StopGuardBarNum;
 			totalBarNum = TotalBarCount;

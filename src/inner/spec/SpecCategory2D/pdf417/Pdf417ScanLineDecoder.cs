@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core;
 
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
@@ -45,7 +46,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
 
         public Pdf417ScanLineDecoder()
         {
-            type = 101;
+            type = BarcodeProcessor.PDF417;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core;
 
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
@@ -14,7 +15,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
 		public Code11Decoder()
             : base()
 		{
-            this.type = 1;    // Code 11
+            this.type = BarcodeProcessor.CODE11;
 		}
 
         public override ArrayList getEdgesFromScanLine(ScanLine currScanLine)

@@ -1,5 +1,6 @@
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code128.g
 {
+	using OnBarcode.BarcodeReader.inner.Boundaries;
 	using OnBarcode.BarcodeReader.inner.core;
 
 	/// <summary>
@@ -55,7 +56,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code128.g
 
 		public Code128Decoder()
 		{
-			type = 22;
+			type = BarcodeProcessor.CODE128;
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code39.h
 {
+	using OnBarcode.BarcodeReader.inner.Boundaries;
 	using OnBarcode.BarcodeReader.inner.core;
 
 	internal class Code39Reader : OneDimensionalSpec
@@ -73,7 +74,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code39.h
 
 		public Code39Reader()
 		{
-			type = 3;
+			type = BarcodeProcessor.CODE39;
 		}
 
 		public override System.Collections.ArrayList getEdgesFromScanLine(ScanLine currScanLine)
