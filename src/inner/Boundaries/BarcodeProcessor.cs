@@ -19,7 +19,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
     /// 3. Keep the barcodes that were not found before and mark up their areas.
     ///
     /// Every barcode spec is scanned in each requested direction, with and without the
-    /// stacked flag. Once a barcode has been captured, its bounding box expanded by 8 pixels
+    /// pure black-and-white flag. Once a barcode has been captured, its bounding box expanded by 8 pixels
     /// on every side is painted over, so that later cycles skip this area.
     /// Supplementary digits of EAN and UPC barcodes are read at the end.
     /// </summary>
@@ -98,7 +98,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
         private ArrayList barcodes;
 
         private static bool scrambleResults = true;
-        private static bool skipStackedScan = false;
+        private static bool skipPureBWScan = false;
         private static bool scanWithNoiseFilter = false;
         private static bool logScanCycles = false;
         private static bool logCandidates = false;
@@ -156,8 +156,8 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
             // 1D LOOP
             ArrayList regions = this.getScanRegions();
 
-            // Step 1. Without filtering noise (Include STACKED)
-            if (!skipStackedScan)
+            // Step 1. Without filtering noise (pure black and white first)
+            if (!skipPureBWScan)
             {
                 binarizer.setFilterNoiseFlag(false);
                 for (int i = 0; i < regions.Count; i++)
@@ -175,7 +175,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
             // Step 2. With filtering noise
             if (scanWithNoiseFilter)
             {
-                if (!skipStackedScan)
+                if (!skipPureBWScan)
                 {
                     binarizer.setFilterNoiseFlag(true);
                     for (int i = 0; i < regions.Count; i++)
@@ -226,7 +226,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
             return regions;
         }
 
-        private void scanRegion(ScanRect region, bool includeStacked)
+        private void scanRegion(ScanRect region, bool pureBWImage)
         {
             ArrayList specTypes = config.getTargetBarcodeSpecs();
             ArrayList specs = DecoderFactory.GetBarcodeDecodes(specTypes);
@@ -235,25 +235,25 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
                 BarcodeSpec aBarcodeSpec = (BarcodeSpec)specs[i];
                 if ((config.getTargetScanDirections() & ScanOption.SCAN_FROM_LEFT_TO_RIGHT) > 0)
                 {
-                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_LEFT_TO_RIGHT, region, includeStacked);
+                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_LEFT_TO_RIGHT, region, pureBWImage);
                     this.runScanCycle(binarizer, scanParameters);
                 }
 
                 if ((config.getTargetScanDirections() & ScanOption.SCAN_FROM_TOP_TO_BOTTOM) > 0)
                 {
-                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_TOP_TO_BOTTOM, region, includeStacked);
+                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_TOP_TO_BOTTOM, region, pureBWImage);
                     this.runScanCycle(binarizer, scanParameters);
                 }
 
                 if ((config.getTargetScanDirections() & ScanOption.SCAN_FROM_RIGHT_TO_LEFT) > 0)
                 {
-                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_RIGHT_TO_LEFT, region, includeStacked);
+                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_RIGHT_TO_LEFT, region, pureBWImage);
                     this.runScanCycle(binarizer, scanParameters);
                 }
 
                 if ((config.getTargetScanDirections() & ScanOption.SCAN_FROM_BOTTOM_TO_TOP) > 0)
                 {
-                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_BOTTOM_TO_TOP, region, includeStacked);
+                    scanParameters = new ScanParameters(aBarcodeSpec, ScanParameters.DIRECTION_BOTTOM_TO_TOP, region, pureBWImage);
                     this.runScanCycle(binarizer, scanParameters);
                 }
             }
