@@ -278,11 +278,11 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
 
         public bool hasSameEdge(CandidateBoundary aBoundary)
         {
-            if ((object)this.startEdge == (object)aBoundary.startEdge)
+            if (this.startEdge == aBoundary.startEdge)
             {
                 return true;
             }
-            if ((object)this.stopEdge == (object)aBoundary.stopEdge)
+            if (this.stopEdge == aBoundary.stopEdge)
             {
                 return true;
             }

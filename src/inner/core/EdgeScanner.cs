@@ -1,6 +1,7 @@
 using System.Collections;
 
 using OnBarcode.BarcodeReader.inner.Boundaries;
+using OnBarcode.BarcodeReader.inner.algo.ScanAnalysis;
 using OnBarcode.BarcodeReader.inner.core.Collection;
 using OnBarcode.BarcodeReader.inner.spec;
 
@@ -133,7 +134,7 @@ namespace OnBarcode.BarcodeReader.inner.core
             int[] colors = imageManager.getLineColorInBW(direction, vLine, globalThreshold, imageCropPreference);
 
             ScanLine sw = new ScanLine(direction, globalThreshold, vLine);
-            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
+            sw.setWidths(LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
             sw.setBlackFirst(colors[0] < Binarizer.STANDARD_COLOR_THRD);
 
             return sw;
@@ -145,10 +146,7 @@ namespace OnBarcode.BarcodeReader.inner.core
             {
                 ScanEdge existedEdge = (ScanEdge)edges[i];
 
-                ScanEdge oldEdge = existedEdge;
-                ScanEdge newEdge = currentEdge;
-                if (oldEdge
-                  .isSimilarTo(newEdge))
+                if (existedEdge.isSimilarTo(currentEdge))
                 {
                     existedEdge.mergeSinglePixelEdge(currentEdge);
                     return;
@@ -170,7 +168,7 @@ namespace OnBarcode.BarcodeReader.inner.core
 
             // Fix invalid edges, introduced from interference.
             // In one scan direction , we could have at most two edges. ( Left Edge of Start Character and Right Edge of Stop Character)
-            fixpartOfEdge();
+            fixPartOfEdge();
 
             // Remove Invalid Edges
             for (int i = 0; i < edges.Count; i++)
@@ -191,27 +189,27 @@ namespace OnBarcode.BarcodeReader.inner.core
         ///  2) if it has the same position as another edge, invalidate it;
         ///  3) otherwise keep it.
         /// </summary>
-        private void fixpartOfEdge()
+        private void fixPartOfEdge()
         {
             for (int i = 0; i < edges.Count; i++)
             {
-                ScanEdge curre_edge = (ScanEdge)edges[i];
-                if (curre_edge.isValid())
+                ScanEdge currentEdge = (ScanEdge)edges[i];
+                if (currentEdge.isValid())
                 {
-                    for (int j = i + 1; j < edges.Count && curre_edge.isValid(); j++)
+                    for (int j = i + 1; j < edges.Count && currentEdge.isValid(); j++)
                     {
-                        ScanEdge other_edge = (ScanEdge)edges[j];
-                        if (other_edge.isValid())
+                        ScanEdge otherEdge = (ScanEdge)edges[j];
+                        if (otherEdge.isValid())
                         {
-                            if (curre_edge.isPartOfEdge(other_edge))
+                            if (currentEdge.isPartOfEdge(otherEdge))
                             {
                                 //mine 和 oneEdge 是可以合并在一起的，
-                                other_edge.mergeEdge(curre_edge);
-                                curre_edge.setValid(false);
+                                otherEdge.mergeEdge(currentEdge);
+                                currentEdge.setValid(false);
                             }
-                            else if (curre_edge.hasSamePosition(other_edge))
+                            else if (currentEdge.hasSamePosition(otherEdge))
                             {
-                                curre_edge.setValid(false);
+                                currentEdge.setValid(false);
                             }
                             else
                             {
@@ -231,9 +229,7 @@ namespace OnBarcode.BarcodeReader.inner.core
             for (int i = 0; i < edges.Count; i++)
             {
                 ScanEdge aEdge = (ScanEdge)edges[i];
-                ScanEdge candidate = aEdge;
-                if (candidate
-                    .isValid())
+                if (aEdge.isValid())
                 {
                     validEdges.Add(aEdge);
                 }

@@ -164,13 +164,8 @@ namespace OnBarcode.BarcodeReader.inner.core
 
 		public void mergeSinglePixelEdge(ScanEdge anEdge)
 		{
-			while (true)
+			if (anEdge.points == null || anEdge.points.Count == 0)
 			{
-				ArrayList cp = anEdge.points;
-				if (cp != null && anEdge.points.Count != 0)
-				{
-					break;
-				}
 				return;
 			}
 
@@ -259,29 +254,13 @@ namespace OnBarcode.BarcodeReader.inner.core
 				return false;
 			}
 
-			FittedLine l1 = lineSegment;
-			FittedLine l2 = anEdge.lineSegment;
-			while (true)
-			{
-				bool ok = l1.isOverlap(l2);
-				if (!ok)
-				{
-					break;
-				}
-				return true;
-			}
-			return false;
+			return lineSegment.isOverlap(anEdge.lineSegment);
 		}
 
 		public void mergeEdge(ScanEdge anEdge)
 		{
-			while (true)
+			if (anEdge.points == null || anEdge.points.Count == 0)
 			{
-				ArrayList cp = anEdge.points;
-				if (cp != null && anEdge.points.Count != 0)
-				{
-					break;
-				}
 				return;
 			}
 

@@ -3,8 +3,11 @@ using System.Collections;
 using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.algo.b;
 using OnBarcode.BarcodeReader.inner.algo.c;
+using OnBarcode.BarcodeReader.inner.algo.LineFitting;
+using OnBarcode.BarcodeReader.inner.algo.ScanAnalysis;
 using OnBarcode.BarcodeReader.inner.spec;
 using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D;
+using OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417;
 
 namespace OnBarcode.BarcodeReader.inner.core.Collection
 {
@@ -81,7 +84,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
             for (int i = 0; i < scanLines.Count; i++)
             {
-                OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[i];
+                LineSegment scanLine = (LineSegment)scanLines[i];
                 for (int j = 0; j < thresholds.Length; j++)
                 {
                     int globalThreshold = thresholds[j];
@@ -153,17 +156,17 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             int[] thresholds = imageManager.getColorThresholds(cycleConfig.getPureBWImage());
             ArrayList scanLines = barcode.getBoundary().getPolygon4().getScanLines(true);
 
-            VoteCounter nos = new VoteCounter();
+            VoteCounter rowCountVote = new VoteCounter();
             for (int i = 0; i < thresholds.Length; i++)
             {
                 int clusterCount = 0;
                 int lastClusterScanLineIndex = 0;
                 int lastCluster = 0;
-                ArrayList VectsubClusterCount = new ArrayList();
+                ArrayList subClusterCounts = new ArrayList();
                 int globalThreshold = thresholds[i];
                 for (int j = 0; j < scanLines.Count; j++)
                 {
-                    OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+                    LineSegment scanLine = (LineSegment)scanLines[j];
                     ScanLine scanLineWidth = readScanLine(cycleConfig.getDirection(), scanLine.getEndPoints()[0], scanLine
              .getEndPoints()[1], globalThreshold);
                     if (scanLineWidth != null)
@@ -171,12 +174,12 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                         int[] clusters = spec.filterInvalidBars(scanLineWidth);
                         if (clusters != null && clusters.Length > 0)
                         {
-                            int cluster = ((inner.spec.SpecCategory2D.pdf417.Pdf417ScanLineDecoder)spec).getClusterNumber(clusters, lastCluster);
+                            int cluster = ((Pdf417ScanLineDecoder)spec).getClusterNumber(clusters, lastCluster);
                             if (cluster != -1)
                             {
                                 if (lastCluster != cluster)
                                 {
-                                    VectsubClusterCount.Add(j - lastClusterScanLineIndex);
+                                    subClusterCounts.Add(j - lastClusterScanLineIndex);
                                     lastClusterScanLineIndex = j;
                                     lastCluster = cluster;
                                     clusterCount++;
@@ -186,31 +189,31 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                     }
                 }
                 //handle the last sub cluster count
-                VectsubClusterCount.Add(scanLines.Count - lastClusterScanLineIndex);
+                subClusterCounts.Add(scanLines.Count - lastClusterScanLineIndex);
                 clusterCount++;
 
-                if (VectsubClusterCount.Count >= 3 && VectsubClusterCount.Count <= 90)
+                if (subClusterCounts.Count >= 3 && subClusterCounts.Count <= 90)
                 {//3*30 to 90*1 (row * col), average line count is 3
-                    bool find = false;
-                    double avg = scanLines.Count / ((double)VectsubClusterCount.Count);
-                    for (int ii = 0; ii < VectsubClusterCount.Count; ii++)
+                    bool irregular = false;
+                    double avg = scanLines.Count / ((double)subClusterCounts.Count);
+                    for (int k = 0; k < subClusterCounts.Count; k++)
                     {
-                        double vvv = (int)VectsubClusterCount[ii];
-                        if (vvv > avg * 2 || vvv < avg * 0.5)
+                        double lineCount = (int)subClusterCounts[k];
+                        if (lineCount > avg * 2 || lineCount < avg * 0.5)
                         {
-                            find = true;
+                            irregular = true;
                             break; //exception cluster count
                         }
                     }
-                    if (!find)
-                        nos.@add(VectsubClusterCount.Count);
+                    if (!irregular)
+                        rowCountVote.@add(subClusterCounts.Count);
                 }
             }
-            if (nos.getWinner() == null)
+            if (rowCountVote.getWinner() == null)
             {
                 return;
             }
-            int rowCount = (int)nos.getWinner();//row count
+            int rowCount = (int)rowCountVote.getWinner();//row count
             double linesPerRow = scanLines.Count / (double)rowCount;
 
             int[][] theDecodedData = new int[rowCount][];
@@ -224,7 +227,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
 
                 for (int j = src; j < dest; j++)
                 {
-                    OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+                    LineSegment scanLine = (LineSegment)scanLines[j];
 
                     for (int t = 0; t < thresholds.Length; t++)
                     {
@@ -317,7 +320,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
                     for (int t = 0; t < thresholds.Length; t++)
                     {
                         int globalThreshold = thresholds[t];
-                        OnBarcode.BarcodeReader.inner.algo.c.LineSegment scanLine = (OnBarcode.BarcodeReader.inner.algo.c.LineSegment)scanLines[j];
+                        LineSegment scanLine = (LineSegment)scanLines[j];
                         ScanLine scanLineWidth = readScanLine(primeBarcode.getScanDirection(), scanLine
                  .getEndPoints()[0], scanLine.getEndPoints()[1], globalThreshold);
 
@@ -359,12 +362,12 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             ArrayList boundarys = new ArrayList();
 
             EdgePoint[] boundary = primeBarcode.getBoundary().getPolygon4().getEndPoints();
-            OnBarcode.BarcodeReader.inner.algo.c.LineSegment baseLine = new OnBarcode.BarcodeReader.inner.algo.c.LineSegment(
+            LineSegment baseLine = new LineSegment(
               boundary[2], boundary[3]);
 
-            EdgePoint newRightStartPoint = OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.getProjectivePoint(new inner.algo.LineFitting.FittedLine(baseLine),
+            EdgePoint newRightStartPoint = LineGeometry.getProjectivePoint(new FittedLine(baseLine),
               boundary[0]);
-            EdgePoint newRightStopPoint = OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.getProjectivePoint(new inner.algo.LineFitting.FittedLine(baseLine),
+            EdgePoint newRightStopPoint = LineGeometry.getProjectivePoint(new FittedLine(baseLine),
               boundary[1]);
 
             EdgePoint newLeftStartPoint = new EdgePoint(newRightStartPoint.x * 2 - boundary[0].x,
@@ -387,7 +390,7 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
             }
 
             ScanLine sw = new ScanLine(direction, globalThreshold, -1);
-            sw.setWidths(OnBarcode.BarcodeReader.inner.algo.ScanAnalysis.LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
+            sw.setWidths(LineGeometry.convertScanLineToWidthArray(colors, Binarizer.STANDARD_COLOR_THRD));
             sw.setBlackFirst(colors[0] < Binarizer.STANDARD_COLOR_THRD);
 
             return sw;
@@ -395,15 +398,11 @@ namespace OnBarcode.BarcodeReader.inner.core.Collection
 
         public void AddCandidateBarcode(BarcodeResult aBarcode)
         {
-            BarcodeResult newBarcode = aBarcode;
             for (int i = 0; i < barcodes.Count; i++)
             {
                 BarcodeResult aCandidateBarcode = (BarcodeResult)barcodes[i];
 
-                BarcodeResult old = aCandidateBarcode;
-                BarcodeResult n1 = newBarcode;
-                if (old
-                    .IsSameTo(n1))
+                if (aCandidateBarcode.IsSameTo(aBarcode))
                 {
                     return;
                 }

@@ -59,13 +59,8 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 			int[] barWidthes = getBarWidthesFromScanLine(currScanLine);
 
-			while (true)
+			if (barWidthes == null || barWidthes.Length == 0)
 			{
-				int[] cp = barWidthes;
-				if (cp != null && barWidthes.Length != 0)
-				{
-					break;
-				}
 				return null;
 			}
 
@@ -126,13 +121,8 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		public override int[] parseEncodedMessage(int[] encodedMsgVals)
 		{
-			while (true)
+			if (encodedMsgVals == null || encodedMsgVals.Length == 0)
 			{
-				int[] cp = encodedMsgVals;
-				if (cp != null && encodedMsgVals.Length != 0)
-				{
-					break;
-				}
 				return null;
 			}
 
