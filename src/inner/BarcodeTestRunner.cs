@@ -17,23 +17,23 @@ namespace OnBarcode.BarcodeReader.inner
 				imageFolderPath = args[0];
 			}
 
-			BarcodeTestRunner blr = new BarcodeTestRunner();
+			BarcodeTestRunner runner = new BarcodeTestRunner();
 			Console.WriteLine(imageFolderPath);
 			try
 			{
 				DirectoryInfo folder = new DirectoryInfo(imageFolderPath);
 
-				ArrayList malArrFileName = new ArrayList();
+				ArrayList fileNames = new ArrayList();
 				foreach (FileInfo fileInfo in folder.GetFiles("*.*"))
 				{
 					if (fileInfo.Name.CompareTo("Thumbs.db") != 0)
 					{
-						malArrFileName.Add(fileInfo.Name);
+						fileNames.Add(fileInfo.Name);
 					}
 				}
-				for (int i = 0; i < malArrFileName.Count; i++)
+				for (int i = 0; i < fileNames.Count; i++)
 				{
-					blr.ReadFile((string)malArrFileName[i]);
+					runner.ReadFile((string)fileNames[i]);
 				}
 			}
 			catch (Exception e)

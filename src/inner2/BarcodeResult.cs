@@ -37,22 +37,22 @@ namespace OnBarcode.BarcodeReader.inner2
 			this.value = value;
 		}
 
-		internal int GetFlags()
+		internal int GetStartIndex()
 		{
 			return start_slbarIndex;
 		}
 
-		internal void SetFlags(int start_slbarIndex)
+		internal void SetStartIndex(int start_slbarIndex)
 		{
 			this.start_slbarIndex = start_slbarIndex;
 		}
 
-		internal int GetQuality()
+		internal int GetEndIndex()
 		{
 			return end_slbarIndex;
 		}
 
-		internal void SetQuality(int end_slbarIndex)
+		internal void SetEndIndex(int end_slbarIndex)
 		{
 			this.end_slbarIndex = end_slbarIndex;
 		}

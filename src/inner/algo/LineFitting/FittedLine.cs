@@ -77,7 +77,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.LineFitting
 		{
 			long sigmaX = 0, sigmaY = 0, sigmaXY = 0, sigmaXX = 0;
 			long n = fitPoints.Count;
-			long xmin = (long) System.UInt16.MaxValue, ymin = (long) System.UInt16.MaxValue, Xmax = 0, Ymax = 0;
+			long xmin = System.UInt16.MaxValue, ymin = System.UInt16.MaxValue, xmax = 0, ymax = 0;
             EdgePoint pt;
 
 			double meanX = 0, meanY = 0;
@@ -94,8 +94,8 @@ namespace OnBarcode.BarcodeReader.inner.algo.LineFitting
 				sigmaXY += x * y;
 				xmin = (xmin > x)?x:xmin;
 				ymin = (ymin > y)?y:ymin;
-				Xmax = (Xmax < x)?x:Xmax;
-				Ymax = (Ymax < y)?y:Ymax;
+				xmax = (xmax < x)?x:xmax;
+				ymax = (ymax < y)?y:ymax;
 			}
 			double slope = 0, intercept = 0;
 			if ((sigmaX * sigmaX - sigmaXX * n) != 0)
@@ -132,9 +132,9 @@ namespace OnBarcode.BarcodeReader.inner.algo.LineFitting
                 long xx = xmin;
                 xmin = ymin;
                 ymin = xx;
-                xx = Xmax;
-                Xmax = Ymax;
-                Ymax = xx;
+                xx = xmax;
+                xmax = ymax;
+                ymax = xx;
                 double tt = meanX;
                 meanX = meanY;
                 meanY = tt;
@@ -147,22 +147,22 @@ namespace OnBarcode.BarcodeReader.inner.algo.LineFitting
                 //also positive zero 
                 b = meanY;
                 start = new EdgePoint((int)xmin, (int)(b + 0.5));
-                stop = new EdgePoint((int)Xmax, (int)(b + 0.5));
+                stop = new EdgePoint((int)xmax, (int)(b + 0.5));
             }
             else if (k == SLOPE_INFINITE)
             {
                 start = new EdgePoint((int)(meanX + 0.5), (int)ymin);
-                stop = new EdgePoint((int)(meanX + 0.5), (int)Ymax);
+                stop = new EdgePoint((int)(meanX + 0.5), (int)ymax);
             }
             else if (reverseXY)
             {
                 start = new EdgePoint((int)((ymin - b) / k + 0.5), (int)ymin);
-                stop = new EdgePoint((int)((Ymax - b) / k + 0.5), (int)Ymax);
+                stop = new EdgePoint((int)((ymax - b) / k + 0.5), (int)ymax);
             }
             else
             {
                 start = new EdgePoint((int)xmin, (int)(xmin * k + b + 0.5));
-                stop = new EdgePoint((int)Xmax, (int)(Xmax * k + b + 0.5));
+                stop = new EdgePoint((int)xmax, (int)(xmax * k + b + 0.5));
             }
             return;
 		}
@@ -185,11 +185,11 @@ namespace OnBarcode.BarcodeReader.inner.algo.LineFitting
 			double v22 = v2.x * v2.x + v2.y * v2.y;
 			double v13 = v1.x * v3.x + v1.y * v3.y;
 			double v23 = v2.x * v3.x + v2.y * v3.y;
-			double _D = vv1 * v22 - v12 * v12;
-			double sN, sD = _D;
-			double tN, tD = _D;
+			double denominator = vv1 * v22 - v12 * v12;
+			double sN, sD = denominator;
+			double tN, tD = denominator;
 
-			if (_D < SMALL_NUM)
+			if (denominator < SMALL_NUM)
 			{
 				// the lines are almost parallel
 				sN = 0.0; // force using point P0 on segment S1

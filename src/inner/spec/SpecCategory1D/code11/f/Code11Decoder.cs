@@ -10,7 +10,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
 	/// </summary>
 	internal class Code11Decoder : OneDimensionalSpec
 	{
-		private static int WIDE_BAR_NARROW_BAR_RATIO = 5;
+		private static int STOP_MARK_BAR_NUM = 5;
 
 		public Code11Decoder()
             : base()
@@ -27,13 +27,13 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
 
         private int getStopMarkStartPos(int[] candidateBarLengths, int pos)
         {
-            if (pos == 0 || pos + WIDE_BAR_NARROW_BAR_RATIO >= candidateBarLengths.Length)
+            if (pos == 0 || pos + STOP_MARK_BAR_NUM >= candidateBarLengths.Length)
                 return 0;
 
             int totalWidth = 0;
-            int[] gapsAndBars = new int[WIDE_BAR_NARROW_BAR_RATIO];
+            int[] gapsAndBars = new int[STOP_MARK_BAR_NUM];
 
-            for (int i = 0; i < WIDE_BAR_NARROW_BAR_RATIO; i++)
+            for (int i = 0; i < STOP_MARK_BAR_NUM; i++)
             {
                 totalWidth += candidateBarLengths[pos + i];
                 gapsAndBars[i] = candidateBarLengths[pos + i];
@@ -67,7 +67,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code11.f
                 return 0;
 
             if (candidateBarLengths[pos - 1] < (int)wideGap * 2
-                && candidateBarLengths[pos + WIDE_BAR_NARROW_BAR_RATIO] <
+                && candidateBarLengths[pos + STOP_MARK_BAR_NUM] <
                         (int)wideGap * 2)
                 return 0;
 

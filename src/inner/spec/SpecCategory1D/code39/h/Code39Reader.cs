@@ -13,7 +13,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code39.h
 		private static int MinBarNum = PatternBarNum * 2 + 1;
 		private static int CharBarNum = 9;
 		private static int StartStopId = 65535;
-		private static char[] Alphabet = new char[]{'0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '\x0041', '\x0042', '\x0043', '\x0044', '\x0045', '\x0046', '\x0047', '\x0048', '\x0049', '\x004a', '\x004b', '\x004c', '\x004d', '\x004e', '\x004f', '\x0050', '\x0051', '\x0052', '\x0053', '\x0054', '\x0055', '\x0056', '\x0057', '\x0058', '\x0059', '\x005a', '-', '.', ' ', '$', '/', '+', '%'};
+		private static char[] Alphabet = new char[]{'0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F', 'G', 'H', 'I', 'J', 'K', 'L', 'M', 'N', 'O', 'P', 'Q', 'R', 'S', 'T', 'U', 'V', 'W', 'X', 'Y', 'Z', '-', '.', ' ', '$', '/', '+', '%'};
 		private static int[][] CharPatterns;
 
 		static Code39Reader()
