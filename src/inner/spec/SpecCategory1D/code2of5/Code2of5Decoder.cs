@@ -20,83 +20,83 @@ internal class Code2of5Decoder : OneDimensionalSpec {
 	}
 
 	public override ArrayList getEdgesFromScanLine(ScanLine currScanLine) {
-		ArrayList arrayList = new ArrayList();
+		ArrayList edges = new ArrayList();
 		int sectionNum = currScanLine.getSectionNum();
 		for(int i = currScanLine.isBlackFirst() ? 0 : 1; i < sectionNum - stopLength; i += 2) {
-			int num = measureStartPattern(currScanLine.getWidths(), i, true);
-			if(num > 0) {
-				ScanEdge edge = new ScanEdge(this.type, ScanEdge.EDGE_TYPE_LEFT, currScanLine, num);
-				edge.addPoint(currScanLine.getSectionStartPoint(i), currScanLine.getSectionStopPoint(i + startLength - 1));
-				arrayList.Add(edge);
+			int moduleWidth = measureStartPattern(currScanLine.getWidths(), i, true);
+			if(moduleWidth > 0) {
+				ScanEdge leftEdge = new ScanEdge(this.type, ScanEdge.EDGE_TYPE_LEFT, currScanLine, moduleWidth);
+				leftEdge.addPoint(currScanLine.getSectionStartPoint(i), currScanLine.getSectionStopPoint(i + startLength - 1));
+				edges.Add(leftEdge);
 			}
-			num = measureStopPattern(currScanLine.getWidths(), i, true);
-			if(num > 0) {
-				ScanEdge edge2 = new ScanEdge(this.type, ScanEdge.EDGE_TYPE_RIGHT, currScanLine, num);
-				edge2.addPoint(currScanLine.getSectionStopPoint(i + stopLength - 1), currScanLine.getSectionStartPoint(i));
-				arrayList.Add(edge2);
+			moduleWidth = measureStopPattern(currScanLine.getWidths(), i, true);
+			if(moduleWidth > 0) {
+				ScanEdge rightEdge = new ScanEdge(this.type, ScanEdge.EDGE_TYPE_RIGHT, currScanLine, moduleWidth);
+				rightEdge.addPoint(currScanLine.getSectionStopPoint(i + stopLength - 1), currScanLine.getSectionStartPoint(i));
+				edges.Add(rightEdge);
 			}
 		}
-		return arrayList;
+		return edges;
 	}
 
-	private int measureStartPattern(int[] A_0, int A_1, bool A_2) {
-		if(A_2 && (A_1 == 0 || A_1 + startLength > A_0.Length)) {
+	private int measureStartPattern(int[] widths, int startIndex, bool checkQuietZone) {
+		if(checkQuietZone && (startIndex == 0 || startIndex + startLength > widths.Length)) {
 			return 0;
 		}
-		int num = 0;
-		int[] array = new int[startLength];
+		int totalWidth = 0;
+		int[] pattern = new int[startLength];
 		for(int i = 0; i < startLength; i++) {
-			num += A_0[A_1 + i];
-			array[i] = A_0[A_1 + i];
+			totalWidth += widths[startIndex + i];
+			pattern[i] = widths[startIndex + i];
 		}
-		double num2 = (double)num / 4;
-		num2 = ((!(num2 < 1.0)) ? num2 : 1.0);
-		if(A_2 && (double)A_0[A_1 - 1] <= num2 * 8) {
+		double unitWidth = (double)totalWidth / 4;
+		unitWidth = ((!(unitWidth < 1.0)) ? unitWidth : 1.0);
+		if(checkQuietZone && widths[startIndex - 1] <= unitWidth * 8) {
 			return 0;
 		}
 		for(int j = 0; j < startLength; j++) {
-			double num3 = (double)array[j] / num2;
-			if(num3 < 0.25 || num3 > 3.0) {
+			double ratio = pattern[j] / unitWidth;
+			if(ratio < 0.25 || ratio > 3.0) {
 				return 0;
 			}
 		}
-		int num4 = (int)(num2 + 0.5);
-		if(num4 <= 1) {
+		int roundedWidth = (int)(unitWidth + 0.5);
+		if(roundedWidth <= 1) {
 			return 1;
 		}
-		return num4;
+		return roundedWidth;
 	}
 
-	private int measureStopPattern(int[] A_0, int A_1, bool A_2) {
-		if(A_2 && (A_1 == 0 || A_1 + stopLength > A_0.Length)) {
+	private int measureStopPattern(int[] widths, int startIndex, bool checkQuietZone) {
+		if(checkQuietZone && (startIndex == 0 || startIndex + stopLength > widths.Length)) {
 			return 0;
 		}
-		int num = 0;
-		int[] array = new int[stopLength];
+		int totalWidth = 0;
+		int[] pattern = new int[stopLength];
 		for(int i = 0; i < stopLength; i++) {
-			num += A_0[A_1 + i];
-			array[i] = A_0[A_1 + i];
+			totalWidth += widths[startIndex + i];
+			pattern[i] = widths[startIndex + i];
 		}
-		double num2 = array[0];
-		double num3 = (array[1] + array[2]) / 2.0;
-		double num4 = num2 / num3;
-		if(A_2 && (double)A_0[A_1 + stopLength] <= num2 * 4) {
+		double wideWidth = pattern[0];
+		double narrowWidth = (pattern[1] + pattern[2]) / 2.0;
+		double ratio = wideWidth / narrowWidth;
+		if(checkQuietZone && widths[startIndex + stopLength] <= wideWidth * 4) {
 			return 0;
 		}
-		if(num4 > 4.0 || num4 < 1.5) {
+		if(ratio > 4.0 || ratio < 1.5) {
 			return 0;
 		}
-		if(array[0] < array[1] || array[0] < array[2]) {
+		if(pattern[0] < pattern[1] || pattern[0] < pattern[2]) {
 			return 0;
 		}
-		if(array[1] * 2 < array[2] || array[1] > array[2] * 2) {
+		if(pattern[1] * 2 < pattern[2] || pattern[1] > pattern[2] * 2) {
 			return 0;
 		}
-		int num5 = (int)(num3 + 0.5);
-		if(num5 <= 1) {
+		int roundedWidth = (int)(narrowWidth + 0.5);
+		if(roundedWidth <= 1) {
 			return 1;
 		}
-		return num5;
+		return roundedWidth;
 	}
 
 	public override int[] filterInvalidBars(ScanLine currScanLine) {
@@ -104,158 +104,158 @@ internal class Code2of5Decoder : OneDimensionalSpec {
 	}
 
 	public override ArrayList getEncodeMessageFromScanLine(ScanLine currScanLine) {
-		ArrayList arrayList = new ArrayList();
-		int[] array = findCodeWidths(currScanLine);
-		if(array == null || array.Length == 0) {
+		ArrayList result = new ArrayList();
+		int[] codeWidths = findCodeWidths(currScanLine);
+		if(codeWidths == null || codeWidths.Length == 0) {
 			return null;
 		}
-		int sectionNum = (array.Length - guardLength) / pairLength;
-		if(sectionNum <= 0) {
+		int pairCount = (codeWidths.Length - guardLength) / pairLength;
+		if(pairCount <= 0) {
 			return null;
 		}
-		int num2 = 0;
-		for(int i = startLength; i < array.Length - stopLength; i++) {
-			num2 += array[i];
+		int dataWidth = 0;
+		for(int i = startLength; i < codeWidths.Length - stopLength; i++) {
+			dataWidth += codeWidths[i];
 		}
-		double num3 = (double)num2 / (double)(sectionNum * 2);
-		for(int j = startLength; j < array.Length - stopLength; j++) {
-			if((double)array[j] > num3 * 2) {
+		double charWidth = (double)dataWidth / (pairCount * 2);
+		for(int j = startLength; j < codeWidths.Length - stopLength; j++) {
+			if(codeWidths[j] > charWidth * 2) {
 				return null;
 			}
 		}
-		arrayList.Add(guardValue);
-		for(int k = 0; k < sectionNum; k++) {
-			int value = decodeDigit(array, startLength + pairLength * k, true, num3);
-			arrayList.Add(value);
-			value = decodeDigit(array, startLength + pairLength * k, false, num3);
-			arrayList.Add(value);
+		result.Add(guardValue);
+		for(int k = 0; k < pairCount; k++) {
+			int digit = decodeDigit(codeWidths, startLength + pairLength * k, true, charWidth);
+			result.Add(digit);
+			digit = decodeDigit(codeWidths, startLength + pairLength * k, false, charWidth);
+			result.Add(digit);
 		}
-		arrayList.Add(guardValue);
-		return arrayList;
+		result.Add(guardValue);
+		return result;
 	}
 
-	private int[] findCodeWidths(ScanLine A_0) {
-		int sectionNum = A_0.getSectionNum();
-		int num = 0;
-		int num2 = 0;
-		int num3;
-		int i = A_0.isBlackFirst() ? 0 : 1;
+	private int[] findCodeWidths(ScanLine scanLine) {
+		int sectionNum = scanLine.getSectionNum();
+		int startIndex = 0;
+		int stopIndex = 0;
+		int patternWidth;
+		int i = scanLine.isBlackFirst() ? 0 : 1;
 		for(; i < sectionNum - startLength; i += 2) {
-			num = i;
-			num3 = measureStartPattern(A_0.getWidths(), i, false);
-			if(num3 > 0) {
+			startIndex = i;
+			patternWidth = measureStartPattern(scanLine.getWidths(), i, false);
+			if(patternWidth > 0) {
 				break;
 			}
 		}
 		while(i < sectionNum - stopLength) {
-			int num4 = measureStopPattern(A_0.getWidths(), i, false);
-			if(num4 > 0) {
-				num2 = i + stopLength - 1;
+			int moduleWidth = measureStopPattern(scanLine.getWidths(), i, false);
+			if(moduleWidth > 0) {
+				stopIndex = i + stopLength - 1;
 			}
 			i += 2;
 		}
-		int num5 = num2 - num + 1;
-		if(num5 < guardLength) {
+		int barCount = stopIndex - startIndex + 1;
+		if(barCount < guardLength) {
 			return null;
 		}
-		if((num5 - guardLength) % pairLength != 0) {
+		if((barCount - guardLength) % pairLength != 0) {
 			return null;
 		}
-		int[] array = new int[num5];
-		for(int j = 0; j < num5; j++) {
-			array[j] = A_0.getWidths()[num + j];
+		int[] codeWidths = new int[barCount];
+		for(int j = 0; j < barCount; j++) {
+			codeWidths[j] = scanLine.getWidths()[startIndex + j];
 		}
-		num3 = 0;
+		patternWidth = 0;
 		for(int k = 0; k < digitLength; k++) {
-			num3 += array[k];
+			patternWidth += codeWidths[k];
 		}
-		int num6 = 0;
-		for(int l = 0; l < num; l++) {
-			num6 += A_0.getWidths()[l];
+		int outsideWidth = 0;
+		for(int l = 0; l < startIndex; l++) {
+			outsideWidth += scanLine.getWidths()[l];
 		}
-		for(int m = num2 + 1; m < A_0.getWidths().Length; m++) {
-			num6 += A_0.getWidths()[m];
+		for(int m = stopIndex + 1; m < scanLine.getWidths().Length; m++) {
+			outsideWidth += scanLine.getWidths()[m];
 		}
-		if(num6 > num3 * 2) {
+		if(outsideWidth > patternWidth * 2) {
 			return null;
 		}
-		return array;
+		return codeWidths;
 	}
 
-	private int decodeDigit(int[] A_0, int A_1, bool A_2, double A_3) {
-		int num = -1;
-		int num2 = 0;
-		int num4 = (A_2 ? 0 : 1);
-		int[] array = new int[digitLength];
-		for(int i = A_1 + num4; i < A_1 + pairLength - 1 + num4; i += 2) {
-			num2 += A_0[i];
-			array[(i - A_1 - num4) / 2] = A_0[i];
+	private int decodeDigit(int[] widths, int offset, bool isBar, double charWidth) {
+		int digit = -1;
+		int total = 0;
+		int shift = (isBar ? 0 : 1);
+		int[] digitWidths = new int[digitLength];
+		for(int i = offset + shift; i < offset + pairLength - 1 + shift; i += 2) {
+			total += widths[i];
+			digitWidths[(i - offset - shift) / 2] = widths[i];
 		}
-		if((double)num2 * 1.5 < A_3) {
+		if(total * 1.5 < charWidth) {
 			return -1;
 		}
-		if((double)num2 > A_3 * 1.5) {
+		if(total > charWidth * 1.5) {
 			return -1;
 		}
-		int[] array2 = new int[digitLength];
+		int[] rank = new int[digitLength];
 		for(int i = 0; i < digitLength; i++) {
 			for(int j = i + 1; j < digitLength; j++) {
-				if(array[i] > array[j]) {
-					array2[i]++;
+				if(digitWidths[i] > digitWidths[j]) {
+					rank[i]++;
 				}
 				else {
-					array2[j]++;
+					rank[j]++;
 				}
 			}
 		}
-		int num3 = 0;
-		int num5 = 0;
+		int wideTotal = 0;
+		int narrowTotal = 0;
 		for(int i = 0; i < digitLength; i++) {
-			if(array2[i] < 3) {
-				num5 += array[i];
+			if(rank[i] < 3) {
+				narrowTotal += digitWidths[i];
 			}
 			else {
-				num3 += array[i];
+				wideTotal += digitWidths[i];
 			}
 		}
-		double num6 = (double)num5 / 3;
-		double num7 = (double)num3 / 2;
-		double num8 = num7 / num6;
-		if(num8 < 1.5 || num8 > 4.0) {
+		double narrowAvg = (double)narrowTotal / 3;
+		double wideAvg = (double)wideTotal / 2;
+		double ratio = wideAvg / narrowAvg;
+		if(ratio < 1.5 || ratio > 4.0) {
 			return -1;
 		}
-		double num9 = 10000;
+		double minDistance = 10000;
 		for(int k = 0; k < digitPatterns.Length; k++) {
-			double num10 = 0.0;
+			double distance = 0.0;
 			for(int l = 0; l < digitLength; l++) {
-				double num11 = ((digitPatterns[k][l] == narrowUnit) ? num6 : num7);
-				double num12 = (double)array[l] - num11;
-				num10 += num12 * num12;
+				double expected = ((digitPatterns[k][l] == narrowUnit) ? narrowAvg : wideAvg);
+				double diff = digitWidths[l] - expected;
+				distance += diff * diff;
 			}
-			if(num10 < num9) {
-				num9 = num10;
-				num = k;
+			if(distance < minDistance) {
+				minDistance = distance;
+				digit = k;
 			}
 		}
-		return num;
+		return digit;
 	}
 
 	public override int[] parseEncodedMessage(int[] encodedMsgVals) {
 		if(encodedMsgVals == null || encodedMsgVals.Length == 0) {
 			return null;
 		}
-		ArrayList arrayList = new ArrayList();
+		ArrayList chars = new ArrayList();
 		for(int i = 1; i < encodedMsgVals.Length - 1; i++) {
-			arrayList.Add(encodedMsgVals[i] + 48);
+			chars.Add(encodedMsgVals[i] + 48);
 		}
-		if(arrayList.Count == 0) {
+		if(chars.Count == 0) {
 			return null;
 		}
-		int[] array = new int[arrayList.Count];
-		for(int j = 0; j < array.Length; j++) {
-			array[j] = (int)arrayList[j];
+		int[] result = new int[chars.Count];
+		for(int j = 0; j < result.Length; j++) {
+			result[j] = (int)chars[j];
 		}
-		return array;
+		return result;
 	}
 }
 }

@@ -17,7 +17,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				setAPatterns[i] = new double[UpcEanSpec.BAR_PER_CHAR];
 				for (int j = 0; j < UpcEanSpec.BAR_PER_CHAR; j++)
 				{
-					setAPatterns[i][j] = (double)UpcEanSpec.ENCODE_CHAR_A[i][j] / (double)UpcEanSpec.MODULE_PER_CHAR;
+					setAPatterns[i][j] = (double)UpcEanSpec.ENCODE_CHAR_A[i][j] / UpcEanSpec.MODULE_PER_CHAR;
 				}
 			}
 			setCPatterns = new double[UpcEanSpec.ENCODE_CHAR_C.Length][];
@@ -26,75 +26,75 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				setCPatterns[k] = new double[UpcEanSpec.BAR_PER_CHAR];
 				for (int m = 0; m < UpcEanSpec.BAR_PER_CHAR; m++)
 				{
-					setCPatterns[k][m] = (double)UpcEanSpec.ENCODE_CHAR_C[k][m] / (double)UpcEanSpec.MODULE_PER_CHAR;
+					setCPatterns[k][m] = (double)UpcEanSpec.ENCODE_CHAR_C[k][m] / UpcEanSpec.MODULE_PER_CHAR;
 				}
 			}
 		}
 		public override ArrayList getEncodeMessageFromScanLine(ScanLine currScanLine)
 		{
-			ArrayList arrayList = new ArrayList();
-			int[] array = getBarWidthesFromScanLine(currScanLine);
-			if (array == null || array.Length == 0)
+			ArrayList result = new ArrayList();
+			int[] barWidths = getBarWidthesFromScanLine(currScanLine);
+			if (barWidths == null || barWidths.Length == 0)
 			{
 				return null;
 			}
-			int num = 0;
-			int num2;
-			for (num2 = 0; num2 < array.Length; num2++)
+			int totalWidth = 0;
+			int i;
+			for (i = 0; i < barWidths.Length; i++)
 			{
-				num += array[num2];
+				totalWidth += barWidths[i];
 			}
-			double num3 = (double)num * (double)UpcEanSpec.MODULE_PER_CHAR / TotalModuleCount;
-			arrayList.Add((object)UpcEanSpec.ENCODE_START_STOP_ID);
+			double charWidth = (double)totalWidth * UpcEanSpec.MODULE_PER_CHAR / TotalModuleCount;
+			result.Add(UpcEanSpec.ENCODE_START_STOP_ID);
 			for (int k = 0; k < 6; k++)
 			{
-				int num4 = this.MatchCharacter(array, StartGuardBarCount + UpcEanSpec.BAR_PER_CHAR * k, true, num3);
-				arrayList.Add((object)num4);
+				int digit = this.MatchCharacter(barWidths, StartGuardBarCount + UpcEanSpec.BAR_PER_CHAR * k, true, charWidth);
+				result.Add(digit);
 			}
 			for (int m = 0; m < 6; m++)
 			{
-				int num5 = this.MatchCharacter(array, StartGuardBarCount + MiddleGuardBarCount + UpcEanSpec.BAR_PER_CHAR * (m + 6), false, num3);
-				arrayList.Add((object)num5);
+				int digit = this.MatchCharacter(barWidths, StartGuardBarCount + MiddleGuardBarCount + UpcEanSpec.BAR_PER_CHAR * (m + 6), false, charWidth);
+				result.Add(digit);
 			}
-			arrayList.Add((object)UpcEanSpec.ENCODE_START_STOP_ID);
-			return arrayList;
+			result.Add(UpcEanSpec.ENCODE_START_STOP_ID);
+			return result;
 		}
 		private int MatchCharacter(int[] barWidths, int startIndex, bool useSetA, double expectedCharWidth)
 		{
-			int num = -1;
-			int num2 = 0;
-			int num3;
-			for (num3 = startIndex; num3 < startIndex + UpcEanSpec.BAR_PER_CHAR; num3++)
+			int digit = -1;
+			int total = 0;
+			int barIndex;
+			for (barIndex = startIndex; barIndex < startIndex + UpcEanSpec.BAR_PER_CHAR; barIndex++)
 			{
-				num2 += barWidths[num3];
+				total += barWidths[barIndex];
 			}
-			if ((double)(num2 * 2) < expectedCharWidth)
+			if (total * 2 < expectedCharWidth)
 			{
 				return -1;
 			}
-			if ((double)num2 > expectedCharWidth * 2.0)
+			if (total > expectedCharWidth * 2.0)
 			{
 				return -1;
 			}
-			double[] array = new double[UpcEanSpec.BAR_PER_CHAR];
-			double num4 = 10000.0;
-			double[][] array2 = useSetA ? setAPatterns : setCPatterns;
-			for (int i = 0; i < array2.Length; i++)
+			double[] expected = new double[UpcEanSpec.BAR_PER_CHAR];
+			double minDistance = 10000.0;
+			double[][] patterns = useSetA ? setAPatterns : setCPatterns;
+			for (int i = 0; i < patterns.Length; i++)
 			{
-				double num5 = 0.0;
+				double distance = 0.0;
 				for (int j = 0; j < UpcEanSpec.BAR_PER_CHAR; j++)
 				{
-					array[j] = array2[i][j] * (double)num2;
-					double num6 = (double)barWidths[j + startIndex] - array[j];
-					num5 += num6 * num6;
+					expected[j] = patterns[i][j] * total;
+					double diff = barWidths[j + startIndex] - expected[j];
+					distance += diff * diff;
 				}
-				if (num5 < num4)
+				if (distance < minDistance)
 				{
-					num4 = num5;
-					num = i;
+					minDistance = distance;
+					digit = i;
 				}
 			}
-			return num;
+			return digit;
 		}
 		public override int[] parseEncodedMessage(int[] encodedMsgVals)
 		{
@@ -106,36 +106,36 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 			{
 				return null;
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList chars = new ArrayList();
 			for (int i = 1; i < encodedMsgVals.Length - 2; i++)
 			{
-				arrayList.Add((object)(encodedMsgVals[i] + 48));
+				chars.Add(encodedMsgVals[i] + 48);
 			}
-			if (arrayList.Count == 0)
+			if (chars.Count == 0)
 			{
 				return null;
 			}
-			int[] array = new int[arrayList.Count];
-			for (int j = 0; j < array.Length; j++)
+			int[] result = new int[chars.Count];
+			for (int j = 0; j < result.Length; j++)
 			{
-				array[j] = (int)arrayList[j];
+				result[j] = (int)chars[j];
 			}
-			return array;
+			return result;
 		}
 		private bool HasValidCheckDigit(int[] values)
 		{
-			int num = 0;
+			int sum = 0;
 			for (int i = 1; i < values.Length - 2; i++)
 			{
-				int num2 = values[values.Length - 2 - i];
-				int num3 = i % 2 == 1 ? 3 : 1;
-				if (num2 < 0 || num2 > 9)
+				int digit = values[values.Length - 2 - i];
+				int weight = i % 2 == 1 ? 3 : 1;
+				if (digit < 0 || digit > 9)
 				{
 					return false;
 				}
-				num += num2 * num3;
+				sum += digit * weight;
 			}
-			return values[values.Length - 2] == (10 - num % 10) % 10;
+			return values[values.Length - 2] == (10 - sum % 10) % 10;
 		}
 		private static readonly int StartGuardBarCount = 3;
 		private static readonly int EndGuardBarCount = 3;
