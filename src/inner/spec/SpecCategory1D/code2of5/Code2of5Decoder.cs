@@ -1,5 +1,6 @@
 using System.Collections;
 using OnBarcode.BarcodeReader.inner;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core;
 
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.code2of5 {
@@ -16,7 +17,7 @@ internal class Code2of5Decoder : OneDimensionalSpec {
 
 	public Code2of5Decoder()
 	{
-		type = 19;
+		type = BarcodeProcessor.INTERLEAVED25;
 	}
 
 	public override ArrayList getEdgesFromScanLine(ScanLine currScanLine) {

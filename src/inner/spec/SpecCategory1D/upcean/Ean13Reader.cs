@@ -1,4 +1,5 @@
 using System.Collections;
+using OnBarcode.BarcodeReader.inner.Boundaries;
 using OnBarcode.BarcodeReader.inner.core;
 namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 {
@@ -6,7 +7,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 	{
 		public Ean13Reader()
 		{
-			type = 40;
+			type = BarcodeProcessor.UPCA;
 			edgeStartPatternBarNum = StartGuardBarCount;
 			edgeStopPatternBarNum = EndGuardBarCount;
 			totalBarNum = TotalBarCount;
