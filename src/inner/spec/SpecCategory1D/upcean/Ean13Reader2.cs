@@ -31,7 +31,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				leftCharPatterns[i] = new double[BAR_PER_CHAR];
 				for (int k = 0; k < BAR_PER_CHAR; k++)
 				{
-					leftCharPatterns[i][k] = (double) ENCODE_CHAR_A[i][k]/(double) MODULE_PER_CHAR;
+					leftCharPatterns[i][k] = (double) ENCODE_CHAR_A[i][k]/MODULE_PER_CHAR;
 				}
 			}
 			for (int j = ENCODE_CHAR_B.Length; j < ENCODE_CHAR_A.Length + ENCODE_CHAR_B.Length; j++)
@@ -39,7 +39,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				leftCharPatterns[j] = new double[BAR_PER_CHAR];
 				for (int k = 0; k < BAR_PER_CHAR; k++)
 				{
-					leftCharPatterns[j][k] = (double) ENCODE_CHAR_B[j - ENCODE_CHAR_B.Length][k]/(double) MODULE_PER_CHAR;
+					leftCharPatterns[j][k] = (double) ENCODE_CHAR_B[j - ENCODE_CHAR_B.Length][k]/MODULE_PER_CHAR;
 				}
 			}
 			rightCharPatterns = new double[ENCODE_CHAR_C.Length][];
@@ -48,7 +48,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				rightCharPatterns[j] = new double[BAR_PER_CHAR];
 				for (int k = 0; k < BAR_PER_CHAR; k++)
 				{
-					rightCharPatterns[j][k] = (double) ENCODE_CHAR_C[j][k]/(double) MODULE_PER_CHAR;
+					rightCharPatterns[j][k] = (double) ENCODE_CHAR_C[j][k]/MODULE_PER_CHAR;
 				}
 			}
 		}

@@ -27,7 +27,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				charPatterns[i] = new double[BAR_PER_CHAR];
 				for (int k = 0; k < BAR_PER_CHAR; k++)
 				{
-					charPatterns[i][k] = (double) ENCODE_CHAR_A[i][k]/(double) MODULE_PER_CHAR;
+					charPatterns[i][k] = (double) ENCODE_CHAR_A[i][k]/MODULE_PER_CHAR;
 				}
 			}
 			for (int j = ENCODE_CHAR_A.Length; j < ENCODE_CHAR_A.Length + ENCODE_CHAR_B.Length; j++)
@@ -35,7 +35,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				charPatterns[j] = new double[BAR_PER_CHAR];
 				for (int k = 0; k < BAR_PER_CHAR; k++)
 				{
-					charPatterns[j][k] = (double) ENCODE_CHAR_B[j - ENCODE_CHAR_A.Length][k]/(double) MODULE_PER_CHAR;
+					charPatterns[j][k] = (double) ENCODE_CHAR_B[j - ENCODE_CHAR_A.Length][k]/MODULE_PER_CHAR;
 				}
 			}
 		}

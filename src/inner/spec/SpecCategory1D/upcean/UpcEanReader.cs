@@ -26,7 +26,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				leftRatios[charIndex] = new double[UpcEanSpec.BAR_PER_CHAR];
 				for (int barIndex = 0; barIndex < UpcEanSpec.BAR_PER_CHAR; barIndex++)
 				{
-					leftRatios[charIndex][barIndex] = (double) UpcEanSpec.ENCODE_CHAR_A[charIndex][barIndex] / (double) UpcEanSpec.MODULE_PER_CHAR;
+					leftRatios[charIndex][barIndex] = (double) UpcEanSpec.ENCODE_CHAR_A[charIndex][barIndex] / UpcEanSpec.MODULE_PER_CHAR;
 				}
 			}
 			rightRatios = new double[UpcEanSpec.ENCODE_CHAR_C.Length][];
@@ -35,7 +35,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				rightRatios[charIndex] = new double[UpcEanSpec.BAR_PER_CHAR];
 				for (int barIndex = 0; barIndex < UpcEanSpec.BAR_PER_CHAR; barIndex++)
 				{
-					rightRatios[charIndex][barIndex] = (double) UpcEanSpec.ENCODE_CHAR_C[charIndex][barIndex] / (double) UpcEanSpec.MODULE_PER_CHAR;
+					rightRatios[charIndex][barIndex] = (double) UpcEanSpec.ENCODE_CHAR_C[charIndex][barIndex] / UpcEanSpec.MODULE_PER_CHAR;
 				}
 			}
 		}

@@ -256,12 +256,12 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             for (int i = 0; i < ENCODE_CHAR_A.Length; i++) {
                 charPatternRatios[i] = new double[BAR_PER_CHAR];
                 for (int j = 0; j < BAR_PER_CHAR; j++)
-                    charPatternRatios[i][j] = (double)ENCODE_CHAR_A[i][j] / (double)MODULE_PER_CHAR;
+                    charPatternRatios[i][j] = (double)ENCODE_CHAR_A[i][j] / MODULE_PER_CHAR;
             }
             for (int i = ENCODE_CHAR_B.Length; i < ENCODE_CHAR_A.Length + ENCODE_CHAR_B.Length; i++) {
                 charPatternRatios[i] = new double[BAR_PER_CHAR];
                 for (int j = 0; j < BAR_PER_CHAR; j++)
-                    charPatternRatios[i][j] = (double)ENCODE_CHAR_B[i - ENCODE_CHAR_B.Length][j] / (double)MODULE_PER_CHAR;
+                    charPatternRatios[i][j] = (double)ENCODE_CHAR_B[i - ENCODE_CHAR_B.Length][j] / MODULE_PER_CHAR;
             }
         }
 
@@ -294,7 +294,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                 totalWidth += widths[offset + i];
                 patternWidths[i] = widths[offset + i];
             }
-            double unitWidth = (double)totalWidth / (double)edgeStartPatternBarNum;
+            double unitWidth = (double)totalWidth / edgeStartPatternBarNum;
             if (checkQuietZone) {
                 if (widths[offset - 1] <= unitWidth * 8.0) {
                     return 0;
@@ -306,7 +306,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                     return 0;
             }
             for (int k = 0; k < edgeStartPatternBarNum; k++) {
-                double ratio = (double)patternWidths[k] / unitWidth;
+                double ratio = patternWidths[k] / unitWidth;
                 if (ratio < 0.25 || ratio > 4.0)
                     return 0;
             }
@@ -323,7 +323,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                 totalWidth += widths[offset + i];
                 patternWidths[i] = widths[offset + i];
             }
-            double unitWidth = (double)totalWidth / (double)edgeStopPatternBarNum;
+            double unitWidth = (double)totalWidth / edgeStopPatternBarNum;
             if (checkQuietZone) {
                 if (widths[offset + edgeStopPatternBarNum] <= unitWidth * 8.0) {
                     return 0;
@@ -335,7 +335,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                     return 0;
             }
             for (int k = 0; k < edgeStopPatternBarNum; k++) {
-                double ratio = (double)patternWidths[k] / unitWidth;
+                double ratio = patternWidths[k] / unitWidth;
                 if (ratio < 0.25 || ratio > 4.0)
                     return 0;
             }
@@ -380,9 +380,9 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             for (int i = 0; i < bars.Length; i++) {
                 totalWidth += bars[i];
             }
-            double unitWidth = (double)totalWidth / (double)totalModuleNum;
+            double unitWidth = (double)totalWidth / totalModuleNum;
             for (int i = 0; i < bars.Length; i++) {
-                if ((double)bars[i] > unitWidth * (double)MAX_BAR_MODULES) {
+                if (bars[i] > unitWidth * MAX_BAR_MODULES) {
                     return null;
                 }
             }
@@ -391,7 +391,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                 outsideWidth += currScanLine.getWidths()[i];
             for (int i = stopIdx + 1; i < currScanLine.getWidths().Length; i++)
                 outsideWidth += currScanLine.getWidths()[i];
-            if ((double)outsideWidth > unitWidth * 5.0) {
+            if (outsideWidth > unitWidth * 5.0) {
                 return null;
             }
             return bars;
@@ -458,7 +458,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                 totalWidth += widths[offset + i];
                 patternWidths[i] = widths[offset + i];
             }
-            double unitWidth = (double)totalWidth / (double)ADDON_START_MODULE_NUM;
+            double unitWidth = (double)totalWidth / ADDON_START_MODULE_NUM;
             if (checkQuietZone) {
                 if (widths[offset - 1] <= unitWidth * 8.0) {
                     return 0;
@@ -472,11 +472,11 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             if (patternWidths[2] < patternWidths[0] || patternWidths[2] < patternWidths[1]) {
                 return 0;
             }
-            double deviation = (double)patternWidths[2] / unitWidth - 2.0;
+            double deviation = patternWidths[2] / unitWidth - 2.0;
             if (deviation < -1.0 || deviation > 1.0) {
                 return 0;
             }
-            deviation = (double)(patternWidths[0] + patternWidths[1]) / unitWidth - 2.0;
+            deviation = (patternWidths[0] + patternWidths[1]) / unitWidth - 2.0;
             if (deviation < -1.0 || deviation > 1.0) {
                 return 0;
             }
@@ -493,7 +493,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                 totalWidth += widths[offset + i];
                 patternWidths[i] = widths[offset + i];
             }
-            double unitWidth = (double)totalWidth / (double)ADDON_STOP_MODULE_NUM;
+            double unitWidth = (double)totalWidth / ADDON_STOP_MODULE_NUM;
             if (checkQuietZone) {
                 if (widths[offset + ADDON_STOP_BAR_NUM] <= unitWidth * 8.0) {
                     return 0;
@@ -505,7 +505,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
                     return 0;
             }
             for (int k = 0; k < ADDON_STOP_BAR_NUM; k++) {
-                double ratio = (double)patternWidths[k] / unitWidth;
+                double ratio = patternWidths[k] / unitWidth;
                 if (ratio < 0.25 || ratio > 6.0)
                     return 0;
             }
@@ -523,8 +523,8 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean {
             for (int j = 0; j < charPatternRatios.Length; j++) {
                 double error = 0.0;
                 for (int i = 0; i < BAR_PER_CHAR; i++) {
-                    expected[i] = charPatternRatios[j][i] * (double)charWidth;
-                    double diff = (double)widths[i + offset] - expected[i];
+                    expected[i] = charPatternRatios[j][i] * charWidth;
+                    double diff = widths[i + offset] - expected[i];
                     error += diff * diff;
                 }
                 if (error < minError) {
