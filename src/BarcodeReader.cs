@@ -172,25 +172,25 @@ namespace OnBarcode.BarcodeReader
                 if (!isTiff)
                 {
                     imageObject = (Bitmap)Image.FromFile(fileName);
-                    string[] messages2 = null;
+                    string[] imageMessages = null;
                     try
                     {
-                        messages2 = read(imageObject, barcodeType, option);
+                        imageMessages = read(imageObject, barcodeType, option);
                     }
                     catch (OutOfMemoryException) { }
                     catch (Exception) { messages = null; }
-                    if (messages2 != null && messages2.Length > 0)
+                    if (imageMessages != null && imageMessages.Length > 0)
                     {
-                        string[] messagesNew = new string[messages.Length + messages2.Length];
+                        string[] allMessages = new string[messages.Length + imageMessages.Length];
                         for (int i = 0; i < messages.Length; i++)
                         {
-                            messagesNew[i] = messages[i];
+                            allMessages[i] = messages[i];
                         }
-                        for (int i = messages.Length; i < messagesNew.Length; i++)
+                        for (int i = messages.Length; i < allMessages.Length; i++)
                         {
-                            messagesNew[i] = messages2[i - messages.Length];
+                            allMessages[i] = imageMessages[i - messages.Length];
                         }
-                        messages = messagesNew;
+                        messages = allMessages;
                     }
                 }
                 else
@@ -201,26 +201,26 @@ namespace OnBarcode.BarcodeReader
 
                     for (int i = 0; i < frameCount; i++)
                     {
-                        string[] messages2 = null;
+                        string[] imageMessages = null;
                         try
                         {
                             imageObject.SelectActiveFrame(FrameDimension.Page, i);
-                            messages2 = read(imageObject, barcodeType, option);
+                            imageMessages = read(imageObject, barcodeType, option);
                         }
                         catch (OutOfMemoryException) { }
                         catch (Exception) { continue; }
-                        if (messages2 != null && messages2.Length > 0)
+                        if (imageMessages != null && imageMessages.Length > 0)
                         {
-                            string[] messagesNew = new string[messages.Length + messages2.Length];
+                            string[] allMessages = new string[messages.Length + imageMessages.Length];
                             for (int j = 0; j < messages.Length; j++)
                             {
-                                messagesNew[j] = messages[j];
+                                allMessages[j] = messages[j];
                             }
-                            for (int j = messages.Length; j < messagesNew.Length; j++)
+                            for (int j = messages.Length; j < allMessages.Length; j++)
                             {
-                                messagesNew[j] = messages2[j - messages.Length];
+                                allMessages[j] = imageMessages[j - messages.Length];
                             }
-                            messages = messagesNew;
+                            messages = allMessages;
                         }
                     }
                 }

@@ -318,7 +318,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
                 // Mark-up the barcode area
                 try
                 {
-                    binarizer.setAreaColor(aBarcode.getBoundary().getPolygon4().expend(8), 255);
+                    binarizer.setAreaColor(aBarcode.getBoundary().getPolygon4().expand(8), 255);
                 }
                 catch (Exception)
                 {

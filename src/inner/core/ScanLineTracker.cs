@@ -31,7 +31,7 @@ namespace OnBarcode.BarcodeReader.inner.core
 
 		public int getNextScanLine(bool isActive)
 		{
-			if (state == STATE_NORMAL && isActive != false)
+			if (state == STATE_NORMAL && isActive)
 			{
 				state = STATE_SPECIAL;
 				specialStartLine = currentLine;

@@ -87,12 +87,12 @@ namespace OnBarcode.BarcodeReader.inner.core
 
             for (int i = 0; i < keys.Count; i++)
             {
-                Object by = keys[i];
-                int count = (int)votes[by];
+                Object key = keys[i];
+                int count = (int)votes[key];
 
-                if ((int)by != -1 && count > bestCount)
+                if ((int)key != -1 && count > bestCount)
                 {
-                    best = by;
+                    best = key;
                     bestCount = count;
                 }
             }

@@ -194,8 +194,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.ScanAnalysis
 					}
 				}
 			}
-			LineSegment l3 = new LineSegment(pts[max_i], pts[max_j]);
-			return l3;
+			return new LineSegment(pts[max_i], pts[max_j]);
 		}
 	}
 }

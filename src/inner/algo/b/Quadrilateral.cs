@@ -102,7 +102,7 @@ namespace OnBarcode.BarcodeReader.inner.algo.b
             return scanLines;
         }
 
-        public Quadrilateral expend(int size)
+        public Quadrilateral expand(int size)
         {
             double centerX = 0.0;
             double centerY = 0.0;
