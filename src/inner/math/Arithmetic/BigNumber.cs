@@ -9,7 +9,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// <summary>
 		/// sign of the number
 		/// </summary>
-		private int val_Renamed;
+		private int sign;
 		/// <summary>
 		/// 16-bit words, the last one is the lowest
 		/// </summary>
@@ -23,7 +23,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		private static int sys16Type = 2;
 		public BigNumber()
 		{
-			val_Renamed = 0;
+			sign = 0;
 			if (num == null)
 			{
 				num = new long[marr_size];
@@ -35,7 +35,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// </summary>
 		public BigNumber(System.String str)
 		{
-			val_Renamed = 0;
+			sign = 0;
 			if (num == null)
 			{
 				num = new long[marr_size];
@@ -44,8 +44,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 			//uninitialized   
 			int type;
 
-			int i = str.Length;
-			if (i == 0)
+			if (str.Length == 0)
 				return;
 			// input a empty string the return value is 0
 			// check the type  
@@ -59,7 +58,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// </summary>
 		public BigNumber(System.String str, int sysType)
 		{
-			val_Renamed = 0;
+			sign = 0;
 			if (num == null)
 			{
 				num = new long[marr_size];
@@ -68,8 +67,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 			//uninitialized   
 			int type;
 
-			int i = str.Length;
-			if (i == 0)
+			if (str.Length == 0)
 				return;
 			// input a empty string the return value is 0
 			// check the type  
@@ -85,7 +83,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// </summary>
 		public BigNumber(long val)
 		{
-			val_Renamed = 0;
+			sign = 0;
 			if (num == null)
 			{
 				num = new long[marr_size];
@@ -94,44 +92,44 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 			num[marr_size - 1] = val & 0xffffL;
 			num[marr_size - 2] = val >> 16 & 0xffffL;
 		}
-		private void convert(System.String A_0, int A_1)
+		private void convert(System.String str, int sysType)
 		{
-			A_0 = A_0.ToUpper();
-			// convert A_0 to 10 system
-			if (A_1 == sys10Type)
+			str = str.ToUpper();
+			// convert str to 10 system
+			if (sysType == sys10Type)
 			{
-				BigNumber tempBN = new BigNumber(); // result
+				BigNumber result = new BigNumber(); // result
 				BigNumber t10 = new BigNumber(); // unit
-				t10.num[marr_size - 1] = (int)10;
+				t10.num[marr_size - 1] = 10;
 
-				for (int i = 0; i < A_0.Length; i++)
+				for (int i = 0; i < str.Length; i++)
 				{
-					tempBN = mul(tempBN, t10);
-					tempBN = add(tempBN, new BigNumber(A_0[i] - '0'));
+					result = mul(result, t10);
+					result = add(result, new BigNumber(str[i] - '0'));
 				}
 
 				for (int i = 0; i < marr_size; i++)
 				{
-					num[i] = tempBN.num[i];
+					num[i] = result.num[i];
 				}
 				return;
 			}
 
 			//sys16_type 16 system        
-			if (A_1 == sys16Type)
+			if (sysType == sys16Type)
 			{
-				int data_IDX = marr_size - 1;
-				for (int i = 0; i < A_0.Length; i++)
+				int wordIndex = marr_size - 1;
+				for (int i = 0; i < str.Length; i++)
 				{
-					int c16 = charToDigit(A_0[A_0.Length - i - 1]);
-					num[data_IDX] += c16 << (i % 4) * 4;
+					int digit = charToDigit(str[str.Length - i - 1]);
+					num[wordIndex] += digit << (i % 4) * 4;
 					if (i % 4 == 3)
 					{
-						if (data_IDX == 0)
+						if (wordIndex == 0)
 						{
 							return;
 						}
-						data_IDX--;
+						wordIndex--;
 					}
 				}
 				return;
@@ -141,19 +139,19 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// <summary>
 		/// convert a char c to it's equivalent digit
 		/// </summary>
-		private int charToDigit(char A_0)
+		private int charToDigit(char c)
 		{
-			if (A_0 >= '0' && A_0 <= '9')
+			if (c >= '0' && c <= '9')
 			{
-				return (int)A_0 - (int)'0';
+				return c - '0';
 			}
-			else if (A_0 >= 'A' && A_0 <= 'F')
+			else if (c >= 'A' && c <= 'F')
 			{
-				return (int)A_0 - (int)'A' + 10;
+				return c - 'A' + 10;
 			}
-			else if (A_0 >= 'a' && A_0 <= 'f')
+			else if (c >= 'a' && c <= 'f')
 			{
-				return (int)A_0 - (int)'A' + 10;
+				return c - 'A' + 10;
 			}
 			return 0;
 		}
@@ -170,12 +168,12 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// <summary>
 		/// check the type of input string : decimal, hexadecimal or error
 		/// </summary>
-		private int checkType(System.String A_0)
+		private int checkType(System.String str)
 		{
 			int type = sys10Type;
-			for (int i = 0; i < A_0.Length; i++)
+			for (int i = 0; i < str.Length; i++)
 			{
-				char ch = A_0[i];
+				char ch = str[i];
 				if (ch < '0' || ch > '9')
 				{
 					type = sys16Type;
@@ -192,7 +190,7 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		/// </summary>
 		public System.String toString()
 		{
-			System.String sHexStr = val_Renamed >= 0?"0x":"-0x";
+			System.String sHexStr = sign >= 0?"0x":"-0x";
 
 			for (int i = 0; i < marr_size; i++)
 			{
@@ -215,14 +213,14 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		{
 			// calculate two bottom
 			BigNumber result = new BigNumber();
-			long jw = 0;
+			long carry = 0;
 			for (int i = marr_size - 1; i > 0; i--)
 			{
-				long dSum = num1.num[i] + num2.num[i] + jw;
+				long dSum = num1.num[i] + num2.num[i] + carry;
 				result.num[i] = (dSum & 0xffff);
-				jw = (dSum >> 16) & 0xffff;
+				carry = (dSum >> 16) & 0xffff;
 			}
-			long dTopSum = num1.num[0] + num2.num[0] + jw;
+			long dTopSum = num1.num[0] + num2.num[0] + carry;
 			result.num[0] = (dTopSum & 0xffff);
 			return result;
 		}
@@ -233,14 +231,14 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		{
 			// calculate two bottom
 			BigNumber result = new BigNumber();
-			long jw = 0;
+			long borrow = 0;
 			for (int i = marr_size - 1; i > 0; i--)
 			{
-				long dSum = num1.num[i] - num2.num[i] - jw;
+				long dSum = num1.num[i] - num2.num[i] - borrow;
 				result.num[i] = dSum >= 0?dSum:dSum + 65536;
-				jw = dSum >= 0?0:1;
+				borrow = dSum >= 0?0:1;
 			}
-			long dTopSum = num1.num[0] - num2.num[0] - jw;
+			long dTopSum = num1.num[0] - num2.num[0] - borrow;
 			result.num[0] = dTopSum >= 0?dTopSum:dTopSum + 65536;
 			return result;
 		}

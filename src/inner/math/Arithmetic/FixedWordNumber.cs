@@ -14,82 +14,62 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 		public FixedWordNumber()
 		{
 			sign = 0;
-			FixedWordNumber cp = this;
-
-			while (true)
+			if (words == null)
 			{
-				if (cp.words == null)
-				{
-					words = new long[WORD_COUNT];
-				}
-
-				this.clear();
-				return;
+				words = new long[WORD_COUNT];
 			}
+
+			this.clear();
 		}
 
 		public FixedWordNumber(string str)
 		{
 			sign = 0;
-			FixedWordNumber cp = this;
-
-			while (true)
+			if (words == null)
 			{
-				if (cp.words == null)
-				{
-					words = new long[WORD_COUNT];
-				}
-
-				this.clear();
-
-				int len = str.Length;
-				if (len != 0)
-				{
-					break;
-				}
-				return;
+				words = new long[WORD_COUNT];
 			}
 
-			int ret = this.detectStringType(str);
+			this.clear();
 
-			if (ret == TYPE_INVALID)
+			if (str.Length == 0)
 			{
 				return;
 			}
 
-			this.parseString(str, ret);
+			int type = this.detectStringType(str);
+
+			if (type == TYPE_INVALID)
+			{
+				return;
+			}
+
+			this.parseString(str, type);
 		}
 
 		public FixedWordNumber(string str, int sysType)
 		{
 			sign = 0;
-			FixedWordNumber cp = this;
-
-			while (true)
+			if (words == null)
 			{
-				if (cp.words == null)
-				{
-					words = new long[WORD_COUNT];
-				}
-
-				this.clear();
-
-				int len = str.Length;
-				if (len != 0)
-				{
-					break;
-				}
-				return;
+				words = new long[WORD_COUNT];
 			}
 
-			int ret = this.detectStringType(str);
+			this.clear();
 
-			if (ret == TYPE_INVALID)
+			if (str.Length == 0)
 			{
 				return;
 			}
 
-			if (ret == TYPE_HEX && sysType == TYPE_DECIMAL)
+			int type = this.detectStringType(str);
+
+			if (type == TYPE_INVALID)
+			{
+				return;
+			}
+
+			if (type == TYPE_HEX && sysType == TYPE_DECIMAL)
 			{
 				return;
 			}
@@ -116,20 +96,20 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 
 			if (numberType == TYPE_DECIMAL)
 			{
-				FixedWordNumber num1 = new FixedWordNumber();
-				FixedWordNumber num2 = new FixedWordNumber();
+				FixedWordNumber result = new FixedWordNumber();
+				FixedWordNumber ten = new FixedWordNumber();
 
-				num2.words[WORD_COUNT - 1] = 10L;
+				ten.words[WORD_COUNT - 1] = 10L;
 
 				for (int i = 0; i < text.Length; i++)
 				{
-					num1 = mul(num1, num2);
-					num1 = @add(num1, new FixedWordNumber(text[i] - '0'));
+					result = mul(result, ten);
+					result = @add(result, new FixedWordNumber(text[i] - '0'));
 				}
 
 				for (int j = 0; j < WORD_COUNT; j++)
 				{
-					words[j] = num1.words[j];
+					words[j] = result.words[j];
 				}
 			}
 			else if (numberType == TYPE_HEX)
@@ -144,13 +124,8 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 
 					if (i%4 == 3)
 					{
-						while (true)
+						if (fill == 0)
 						{
-							int cp = fill;
-							if (cp != 0)
-							{
-								break;
-							}
 							return;
 						}
 
@@ -192,13 +167,13 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 
 			for (int i = 0; i < text.Length; i++)
 			{
-				char x = text[i];
+				char ch = text[i];
 
-				if (x < '0' || x > '9')
+				if (ch < '0' || ch > '9')
 				{
 					type = TYPE_HEX;
 
-					if (x < 'A' || (x > 'F' && x < 'a' || x > 'f'))
+					if (ch < 'A' || (ch > 'F' && ch < 'a' || ch > 'f'))
 					{
 						return TYPE_INVALID;
 					}
@@ -298,19 +273,15 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 								return new FixedWordNumber();
 							}
 
-							FixedWordNumber temRet = new FixedWordNumber();
-							long cc = num1.words[i]*num2.words[j];
+							FixedWordNumber part = new FixedWordNumber();
+							long product = num1.words[i]*num2.words[j];
 
-							temRet.words[i + j - (WORD_COUNT - 1)] = cc & 0xFFFFL;
+							part.words[i + j - (WORD_COUNT - 1)] = product & 0xFFFFL;
 
 							if (i + j < WORD_COUNT)
 							{
-								while (true)
+								if (product > 65535L)
 								{
-									if (cc <= 65535L)
-									{
-										break;
-									}
 									Console.Error.WriteLine("ERROR: number out of range! - " + i + ", " + j);
 
 									return new FixedWordNumber();
@@ -319,9 +290,9 @@ namespace OnBarcode.BarcodeReader.inner.math.Arithmetic
 
 							if (i + j >= WORD_COUNT)
 							{
-								temRet.words[i + j - WORD_COUNT] = cc >> 16 & 0xFFFFL;
+								part.words[i + j - WORD_COUNT] = product >> 16 & 0xFFFFL;
 							}
-							retVal = @add(retVal, temRet);
+							retVal = @add(retVal, part);
 						}
 					}
 				}
