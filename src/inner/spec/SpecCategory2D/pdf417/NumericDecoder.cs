@@ -7,65 +7,65 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
 	{
 		public static ArrayList decode(int[] data, int startIdx, int stopIdx)
 		{
-			int nData = stopIdx - startIdx + 1;
-			int[] dataValue = new int[nData];
+			int count = stopIdx - startIdx + 1;
+			int[] dataValue = new int[count];
 			for (int i = startIdx; i <= stopIdx; i++)
 				dataValue[i - startIdx] = data[i];
 			
-			int nDataValue = dataValue.Length;
-			int nBlocks = nDataValue / 15;
-			int nRemaining = nDataValue - nBlocks * 15;
+			int length = dataValue.Length;
+			int nBlocks = length / 15;
+			int nRemaining = length - nBlocks * 15;
 			
-			ArrayList malResult = new ArrayList();
+			ArrayList result = new ArrayList();
 			
 			//decode the block datapart
 			for (int i = 0; i < nBlocks; i++)
 			{
-				BigNumber bi4Temp = new BigNumber("0");
+				BigNumber value = new BigNumber("0");
 				for (int j = 0; j < 15; j++)
 				{
-					bi4Temp = BigNumber.mul(bi4Temp, new BigNumber(900L));
-                    bi4Temp = BigNumber.add(bi4Temp, new BigNumber((long)dataValue[i * 15 + j]));
+					value = BigNumber.mul(value, new BigNumber(900L));
+					value = BigNumber.add(value, new BigNumber(dataValue[i * 15 + j]));
 				}
 				
-				int[] intTemp = new int[45];
+				int[] digits = new int[45];
 				for (int j = 0; j < 45; j++)
 				{
-					intTemp[j] = BigNumber.mod(bi4Temp, 10);
-					bi4Temp = BigNumber.div(bi4Temp, 10);
+					digits[j] = BigNumber.mod(value, 10);
+					value = BigNumber.div(value, 10);
 				}
-				if (intTemp[44] != 1)
+				if (digits[44] != 1)
 				{
 					return null;
 				}
 				for (int j = 1; j < 45; j++)
 				{
-					malResult.Add(intTemp[44 - j] + 48);
+					result.Add(digits[44 - j] + 48);
 				}
 			}
 			
 			//decode the remaining datapart
 			if (nRemaining > 0)
 			{
-				BigNumber bi4Temp = new BigNumber("0");
+				BigNumber value = new BigNumber("0");
 				
 				for (int j = 0; j < nRemaining; j++)
 				{
-					bi4Temp = BigNumber.mul(bi4Temp, new BigNumber(900L));
-					bi4Temp = BigNumber.add(bi4Temp, new BigNumber((long)dataValue[nBlocks * 15 + j]));
+					value = BigNumber.mul(value, new BigNumber(900L));
+					value = BigNumber.add(value, new BigNumber(dataValue[nBlocks * 15 + j]));
 				}
 				
-				int[] intTemp = new int[45];
+				int[] digits = new int[45];
 				for (int j = 0; j < 45; j++)
 				{
-					intTemp[j] = BigNumber.mod(bi4Temp, 10);
-					bi4Temp = BigNumber.div(bi4Temp, 10);
+					digits[j] = BigNumber.mod(value, 10);
+					value = BigNumber.div(value, 10);
 				}
 				
 				int end = 44;
 				for (int i = 0; i < 45; i++)
 				{
-					if (intTemp[44 - i] != 0)
+					if (digits[44 - i] != 0)
 					{
 						end = i;
 						break;
@@ -73,10 +73,10 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
 				}
 				for (int j = end + 1; j < 45; j++)
 				{
-					malResult.Add(intTemp[44 - j] + 48);
+					result.Add(digits[44 - j] + 48);
 				}
 			}
-			return malResult;
+			return result;
 		}
 	}
 }

@@ -66,10 +66,10 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
                     curIndex = cellValueIndex - 1;
                     if (preIndex <= curIndex)
                     {
-                        ArrayList segment1 = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
-                        if (segment1 != null && segment1.Count > 0)
+                        segment = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
+                        if (segment != null && segment.Count > 0)
                         {
-                            decoded.AddRange(segment1);
+                            decoded.AddRange(segment);
                         }
                     }
                     resultMode = byteMode;
@@ -81,10 +81,10 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
                     curIndex = cellValueIndex - 1;
                     if (preIndex <= curIndex)
                     {
-                        ArrayList segment2 = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
-                        if (segment2 != null && segment2.Count > 0)
+                        segment = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
+                        if (segment != null && segment.Count > 0)
                         {
-                            decoded.AddRange(segment2);
+                            decoded.AddRange(segment);
                         }
                     }
                     resultMode = numericMode;
@@ -96,16 +96,16 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417
                     curIndex = cellValueIndex - 1;
                     if (preIndex <= curIndex)
                     {
-                        ArrayList segment3 = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
-                        if (segment3 != null && segment3.Count > 0)
+                        segment = decodeSegment(codewords, preIndex, curIndex, resultMode, cellValue);
+                        if (segment != null && segment.Count > 0)
                         {
-                            decoded.AddRange(segment3);
+                            decoded.AddRange(segment);
                         }
                     }
-                    ArrayList segment4 = decodeSegment(codewords, cellValueIndex + 1, cellValueIndex + 1, byteMode, codeword);
-                    if (segment4 != null && segment4.Count > 0)
+                    segment = decodeSegment(codewords, cellValueIndex + 1, cellValueIndex + 1, byteMode, codeword);
+                    if (segment != null && segment.Count > 0)
                     {
-                        decoded.AddRange(segment4);
+                        decoded.AddRange(segment);
                     }
                     cellValueIndex++;
                     preIndex = cellValueIndex + 1;

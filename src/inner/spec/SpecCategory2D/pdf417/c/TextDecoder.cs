@@ -39,10 +39,9 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 			}
 
 			ArrayList result = new ArrayList();
-			int index = ModeAlpha; //begin with Alpha Code 
-			int index0 = ModeAlpha;
+			int mode = ModeAlpha; //begin with Alpha Code 
 			bool shift = false; //Indicate one character shift 
-			int tmp = ModeAlpha;
+			int previousMode = ModeAlpha;
 
 			for (int i = 0; i < dataValue.Length; i++)
 			{
@@ -51,20 +50,20 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 				{
 					return null;
 				}
-				if (index == ModeAlpha)
+				if (mode == ModeAlpha)
 				{
 					if (current == 27)
 					{
-						index = ModeLower;
+						mode = ModeLower;
 					}
 					else if (current == 28)
 					{
-						index = ModeMixed;
+						mode = ModeMixed;
 					}
 					else if (current == 29)
 					{
-						tmp = index;
-						index = ModePunctuation;
+						previousMode = mode;
+						mode = ModePunctuation;
 						shift = true;
 					}
 					else if (current < 26)
@@ -73,7 +72,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 						if (shift)
 						{
 							shift = false;
-							index = tmp;
+							mode = previousMode;
 						}
 					}
 					else if (current == 26)
@@ -82,26 +81,26 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 						if (shift)
 						{
 							shift = false;
-							index = tmp;
+							mode = previousMode;
 						}
 					}
 				}
-				else if (index == ModeLower)
+				else if (mode == ModeLower)
 				{
 					if (current == 27) //Shift 
 					{
-						tmp = index;
-						index = ModeAlpha;
+						previousMode = mode;
+						mode = ModeAlpha;
 						shift = true;
 					}
 					else if (current == 28)
 					{
-						index = ModeMixed; //switch to Mixed 
+						mode = ModeMixed; //switch to Mixed 
 					}
 					else if (current == 29)
 					{
-						tmp = index;
-						index = ModePunctuation;
+						previousMode = mode;
+						mode = ModePunctuation;
 						shift = true;
 					}
 					else if (current < 26)
@@ -113,25 +112,25 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 						result.Add(0x20);
 					}
 				}
-				else if (index == ModeMixed) //Mixed 
+				else if (mode == ModeMixed) //Mixed 
 				{
 					if (current == 27)
 					{
-						index = ModeLower;
+						mode = ModeLower;
 					}
 					else if (current == 28)
 					{
-						index = ModeAlpha;
+						mode = ModeAlpha;
 					}
 					else if (current == 29)
 					{
-						tmp = index;
-						index = ModePunctuation;
+						previousMode = mode;
+						mode = ModePunctuation;
 						shift = true;
 					}
 					else if (current == 25)
 					{
-						index = ModePunctuation;
+						mode = ModePunctuation;
 					}
 					else if (current < 10)
 					{
@@ -202,11 +201,11 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 						result.Add(0x20);
 					}
 				}
-				else if (index == ModePunctuation) //Punctuation 
+				else if (mode == ModePunctuation) //Punctuation 
 				{
 					if (current == 29)
 					{ //Return to Alpha Code 
-						index = ModeAlpha;
+						mode = ModeAlpha;
 						shift = false;
 					}
 					else
@@ -330,7 +329,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory2D.pdf417.c
 						if (shift)
 						{
 							shift = false;
-							index = tmp;
+							mode = previousMode;
 						}
 					}
 				}
