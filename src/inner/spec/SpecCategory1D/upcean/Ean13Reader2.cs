@@ -68,14 +68,14 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 			for (int resultCount = 0; resultCount < 6; resultCount++)
 			{
-				int tmpResult = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + BAR_PER_CHAR*resultCount, true);
-				buffer.Add(tmpResult);
+				int digit = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + BAR_PER_CHAR*resultCount, true);
+				buffer.Add(digit);
 			}
 
 			for (int resultCount = 0; resultCount < 6; resultCount++)
 			{
-				int tmpResult = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + MIDDLE_PATTERN_BAR_NUM + BAR_PER_CHAR*(resultCount + 6), false);
-				buffer.Add(tmpResult);
+				int digit = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + MIDDLE_PATTERN_BAR_NUM + BAR_PER_CHAR*(resultCount + 6), false);
+				buffer.Add(digit);
 			}
 
 			buffer.Add(ENCODE_START_STOP_ID);
@@ -85,7 +85,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		private int decodeCharacter(int[] barWidthes, int startIndex, bool isLeftHalf)
 		{
-			int res = -1;
+			int digit = -1;
 			int sum = 0;
 
 			int j;
@@ -95,28 +95,28 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				sum += barWidthes[j];
 			}
 
-			double[] r = new double[BAR_PER_CHAR];
+			double[] expected = new double[BAR_PER_CHAR];
 
-			double min = 10000;
-			double[][] tmpEncodeChar = isLeftHalf ? leftCharPatterns : rightCharPatterns;
-			for (int kk = 0; kk < tmpEncodeChar.Length; kk++)
+			double minDistance = 10000;
+			double[][] patterns = isLeftHalf ? leftCharPatterns : rightCharPatterns;
+			for (int charIndex = 0; charIndex < patterns.Length; charIndex++)
 			{
-				double sqr = 0;
+				double distance = 0;
 				for (j = 0; j < BAR_PER_CHAR; j++)
 				{
-					r[j] = tmpEncodeChar[kk][j]*sum;
-					double rr = barWidthes[j + startIndex] - r[j];
-					sqr += rr*rr;
+					expected[j] = patterns[charIndex][j]*sum;
+					double diff = barWidthes[j + startIndex] - expected[j];
+					distance += diff*diff;
 				}
 
-				if (sqr < min)
+				if (distance < minDistance)
 				{
-					min = sqr;
-					res = kk;
+					minDistance = distance;
+					digit = charIndex;
 				}
 			}
 
-			return res;
+			return digit;
 		}
 
 		public override int[] parseEncodedMessage(int[] encodedMsgVals)
@@ -126,40 +126,40 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				return null;
 			}
 
-			int[] val = new int[13];
-			int val2 = 0;
+			int[] digits = new int[13];
+			int parity = 0;
 
 			int k;
 			for (k = 1; k < 13; k++)
 			{
-				val[k] = encodedMsgVals[k]%10;
+				digits[k] = encodedMsgVals[k]%10;
 				if (k < 7)
 				{
-					val2 <<= 1;
-					val2 += encodedMsgVals[k]/10;
+					parity <<= 1;
+					parity += encodedMsgVals[k]/10;
 				}
 			}
 
-			val[0] = this.getFirstDigit(val2);
-			if (val[0] == -1)
+			digits[0] = this.getFirstDigit(parity);
+			if (digits[0] == -1)
 			{
 				return null;
 			}
 
-			bool isUPCResult = this.verifyChecksum(val);
-			if (!isUPCResult)
+			bool isValidChecksum = this.verifyChecksum(digits);
+			if (!isValidChecksum)
 			{
 				return null;
 			}
 
-			int[] outVal = new int[13];
+			int[] result = new int[13];
 
 			for (int t = 0; t < 13; t++)
 			{
-				outVal[t] = val[t] + 48;
+				result[t] = digits[t] + 48;
 			}
 
-			return outVal;
+			return result;
 		}
 
 		private int getFirstDigit(int parity)
@@ -180,15 +180,15 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 			for (int i = 1; i < digits.Length; i++)
 			{
-				int x = digits[digits.Length - 1 - i];
+				int digit = digits[digits.Length - 1 - i];
 
-				int r = i%2 == 1 ? 3 : 1;
+				int weight = i%2 == 1 ? 3 : 1;
 
-				if (x < 0 || x > 9)
+				if (digit < 0 || digit > 9)
 				{
 					return false;
 				}
-				sum += x*r;
+				sum += digit*weight;
 			}
 
 			return (digits[digits.Length - 1] == (10 - sum%10)%10);

@@ -55,8 +55,8 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 			for (int resultCount = 0; resultCount < 6; resultCount++)
 			{
-				int tmpResult = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + BAR_PER_CHAR*resultCount, true);
-				buffer.Add(tmpResult);
+				int digit = this.decodeCharacter(barWidthes, EDGE_START_PATTERN_BAR_NUM + BAR_PER_CHAR*resultCount, true);
+				buffer.Add(digit);
 			}
 
 			buffer.Add(ENCODE_START_STOP_ID);
@@ -66,7 +66,7 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		private int decodeCharacter(int[] barWidthes, int startIndex, bool isLeftHalf)
 		{
-			int res = -1;
+			int digit = -1;
 			int sum = 0;
 
 			int j;
@@ -75,27 +75,27 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				sum += barWidthes[j];
 			}
 
-			double[] r = new double[BAR_PER_CHAR];
+			double[] expected = new double[BAR_PER_CHAR];
 
-			double min = 10000;
-			for (int kk = 0; kk < charPatterns.Length; kk++)
+			double minDistance = 10000;
+			for (int charIndex = 0; charIndex < charPatterns.Length; charIndex++)
 			{
-				double sqr = 0;
+				double distance = 0;
 				for (j = 0; j < BAR_PER_CHAR; j++)
 				{
-					r[j] = charPatterns[kk][j]*sum;
-					double rr = barWidthes[j + startIndex] - r[j];
-					sqr += rr*rr;
+					expected[j] = charPatterns[charIndex][j]*sum;
+					double diff = barWidthes[j + startIndex] - expected[j];
+					distance += diff*diff;
 				}
 
-				if (sqr < min)
+				if (distance < minDistance)
 				{
-					min = sqr;
-					res = kk;
+					minDistance = distance;
+					digit = charIndex;
 				}
 			}
 
-			return res;
+			return digit;
 		}
 
 		public override int[] parseEncodedMessage(int[] encodedMsgVals)
@@ -105,38 +105,38 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 				return null;
 			}
 
-			int[] val = new int[7];
-			int val2 = 0;
+			int[] digits = new int[7];
+			int parity = 0;
 
 			int k;
 			for (k = 1; k < 7; k++)
 			{
-				val2 <<= 1;
-				val[k - 1] = encodedMsgVals[k]%10;
-				val2 += encodedMsgVals[k]/10;
+				parity <<= 1;
+				digits[k - 1] = encodedMsgVals[k]%10;
+				parity += encodedMsgVals[k]/10;
 			}
 
-			val[6] = this.getCheckDigit(val2);
-			if (val[6] == -1)
+			digits[6] = this.getCheckDigit(parity);
+			if (digits[6] == -1)
 			{
 				return null;
 			}
 
-			int[] ean13Char = this.expandToUpcA(val);
+			int[] upcADigits = this.expandToUpcA(digits);
 
-			if (!verifyChecksum(ean13Char))
+			if (!verifyChecksum(upcADigits))
 			{
 				return null;
 			}
 
-			int[] outVal = new int[8];
-			outVal[0] = 48;
+			int[] result = new int[8];
+			result[0] = 48;
 			for (int t = 0; t < 7; t++)
 			{
-				outVal[t + 1] = val[t] + 48;
+				result[t + 1] = digits[t] + 48;
 			}
 
-			return outVal;
+			return result;
 		}
 
 		private int getCheckDigit(int parity)
@@ -153,46 +153,46 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 		private int[] expandToUpcA(int[] digits)
 		{
-			int[] res = new int[12];
+			int[] upcADigits = new int[12];
 
-			res[0] = 0;
-			res[1] = digits[0];
-			res[2] = digits[1];
-			res[11] = digits[6];
+			upcADigits[0] = 0;
+			upcADigits[1] = digits[0];
+			upcADigits[2] = digits[1];
+			upcADigits[11] = digits[6];
 
 			switch (digits[5])
 			{
 				case 0:
 				case 1:
 				case 2:
-					res[3] = digits[5];
-					res[8] = digits[2];
-					res[9] = digits[3];
-					res[10] = digits[4];
+					upcADigits[3] = digits[5];
+					upcADigits[8] = digits[2];
+					upcADigits[9] = digits[3];
+					upcADigits[10] = digits[4];
 					break;
 				case 3:
-					res[3] = digits[2];
-					res[9] = digits[3];
-					res[10] = digits[4];
+					upcADigits[3] = digits[2];
+					upcADigits[9] = digits[3];
+					upcADigits[10] = digits[4];
 					break;
 				case 4:
-					res[3] = digits[2];
-					res[4] = digits[3];
-					res[10] = digits[4];
+					upcADigits[3] = digits[2];
+					upcADigits[4] = digits[3];
+					upcADigits[10] = digits[4];
 					break;
 				case 5:
 				case 6:
 				case 7:
 				case 8:
 				case 9:
-					res[3] = digits[2];
-					res[4] = digits[3];
-					res[5] = digits[4];
-					res[10] = digits[5];
+					upcADigits[3] = digits[2];
+					upcADigits[4] = digits[3];
+					upcADigits[5] = digits[4];
+					upcADigits[10] = digits[5];
 					break;
 			}
 
-			return res;
+			return upcADigits;
 		}
 
 		private bool verifyChecksum(int[] digits)
@@ -201,15 +201,15 @@ namespace OnBarcode.BarcodeReader.inner.spec.SpecCategory1D.upcean
 
 			for (int i = 1; i < digits.Length; i++)
 			{
-				int x = digits[digits.Length - 1 - i];
+				int digit = digits[digits.Length - 1 - i];
 
-				int r = i%2 == 1 ? 3 : 1;
+				int weight = i%2 == 1 ? 3 : 1;
 
-				if (x < 0 || x > 9)
+				if (digit < 0 || digit > 9)
 				{
 					return false;
 				}
-				sum += x*r;
+				sum += digit*weight;
 			}
 
 			return (digits[digits.Length - 1] == (10 - sum%10)%10);
