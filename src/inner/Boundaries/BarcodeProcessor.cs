@@ -261,7 +261,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
 
         private void runScanCycle(Binarizer image, ScanParameters parameters)
         {
-            if (logScanCycles == true)
+            if (logScanCycles)
             {
                 DebugLog.DebugMessage("New Scanning Cycle: Barcode Type = " + parameters.getBarcodeSpec().getType() + "; Scan Direction = " + parameters.getDirection());
             }
@@ -269,7 +269,7 @@ namespace OnBarcode.BarcodeReader.inner.Boundaries
             // The first cycle to get candidate areas.
             EdgeScanner candidateLocator = new EdgeScanner(image, parameters);
             candidateLocator.process();
-            if (logCandidates == true)
+            if (logCandidates)
             {
                 DebugLog.DebugMessage(candidateLocator.toString());
             }

@@ -53,21 +53,8 @@ namespace OnBarcode.BarcodeReader.inner.core
 			{
 				points = new ArrayList();
 			}
-			if (points.Count == 0)
-			{
-				points.Add(pt);
-				points2.Add(pt2);
-			}
-			else if (points.Count == 1)
-			{
-				points.Add(pt);
-				points2.Add(pt2);
-			}
-			else
-			{
-				points.Add(pt);
-				points2.Add(pt2);
-			}
+			points.Add(pt);
+			points2.Add(pt2);
 		}
 
 		public bool isSimilarTo(ScanEdge anEdge)
